@@ -1,0 +1,34 @@
+using System;
+using System.Windows;
+
+namespace ZusiMeterGaugesLib.Gauges
+{
+    public class HorizontalGauge : LinearGaugeBase
+    {
+        static HorizontalGauge()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(HorizontalGauge), new FrameworkPropertyMetadata(typeof(HorizontalGauge)));
+        }
+
+        /// <summary>
+        /// Maps a value to the needle offset across the track width minus 4.5. For range 0–200, a
+        /// value of 50 and width 104.5, the offset is 0.25 × 100 = 25.
+        /// </summary>
+        protected override double CalcNeedlePos(double value)
+        {
+            var pos = (value - Minimum) / (Maximum - Minimum);
+            if (pos < 0 || pos > 1)
+            {
+                // Overflow is only ever set here, never cleared. It is set even when _rect is
+                // null.
+                Overflow = true;
+            }
+            pos = Math.Max(0, Math.Min(1, pos));
+            if (_rect == null)
+            {
+                return 0;
+            }
+            return ((_rect.ActualWidth - 4.5) * pos);
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using FahrpultLib;
+using System.ComponentModel;
+using System.Windows;
+
+namespace ZusiMeterGaugesLib.Gauges
+{
+    /// <summary>
+    /// Represents the voltmeter gauge.
+    /// </summary>
+    [DisplayName("Voltmeter")]
+    public class VoltmeterGauge : Gauge
+    {
+        /// <summary>
+        /// These extra IDs are registered with the base gauge, which keeps a value for each.
+        /// </summary>
+        private static ZFtdID[] _ids = { ZFtdID.SifaBremsregler, ZFtdID.Strom, ZFtdID.Amperemeter, ZFtdID.Fahrleitungsspannung };
+
+        static VoltmeterGauge()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(VoltmeterGauge),
+                                                     new FrameworkPropertyMetadata(typeof(VoltmeterGauge)));
+        }
+
+        public VoltmeterGauge()
+            : base()
+        {
+            SetAdditionalIDs(_ids);
+        }
+
+        /// <summary>
+        /// Copies the stored value for a registered ID into Value. Unregistered IDs are ignored.
+        /// </summary>
+        public void UpdateValue(ZFtdID id)
+        {
+            if (_additionalIDs.ContainsKey(id))
+                this.Value = _additionalIDs[id];
+        }
+    }
+}
