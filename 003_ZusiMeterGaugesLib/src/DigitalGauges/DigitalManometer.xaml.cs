@@ -30,12 +30,12 @@ namespace ZusiMeterGaugesLib.DigitalGauges
             switch (value >> 1)
             {
                 case 0: // Hauptluftleitung
-                    device.FtdID = id = ZFtdID.Manometer_HLL;
+                    device.FtdID = id = ZFtdID.HauptluftleitungDruck;
                     device.GaugeName = "HLL";
                     break;
 
                 case 1: // Hauptbehälter
-                    device.FtdID = id = ZFtdID.Manometer_HBL;
+                    device.FtdID = id = ZFtdID.FRM_PRESSURE_HB;
                     device.GaugeName = "HBL";
                     break;
 
@@ -45,7 +45,7 @@ namespace ZusiMeterGaugesLib.DigitalGauges
                     break;
 
                 case 3: // Bremszylinder
-                    device.FtdID = id = ZFtdID.Manometer_BRZYL;
+                    device.FtdID = id = ZFtdID.BremszylinderDruck;
                     device.GaugeName = "Bremszylinder";
                     break;
 

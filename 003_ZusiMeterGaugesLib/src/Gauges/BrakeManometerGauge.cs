@@ -22,7 +22,7 @@ namespace ZusiMeterGaugesLib.Gauges
             SetAdditionalIDs(_ids);
             // The needle follows FRM_PRESSURE_HL through the base class. FRM_PRESSURE_HB is
             // registered as an additional ID and drives the indicator.
-            this.FtdID = ZFtdID.FRM_PRESSURE_HL;
+            this.FtdID = ZFtdID.HauptluftleitungDruck;
 
             this.ClassicStyle = true;
             this.HasOverflowLED = false;

@@ -91,7 +91,7 @@ namespace ZusiMeterGaugesLib.Gauges
                         break;
                 }
 
-                if (id != ZFtdID.NotSet)
+                if (id != ZFtdID.Unknown)
                 {
                     device.UpdateValue(id);
                 }

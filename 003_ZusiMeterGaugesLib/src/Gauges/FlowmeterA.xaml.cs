@@ -43,7 +43,7 @@ namespace ZusiMeterGaugesLib.Gauges
                         break;
                 }
 
-                if (id != ZFtdID.NotSet)
+                if (id != ZFtdID.Unknown)
                 {
                     device.UpdateValue(id);
                 }

@@ -30,16 +30,16 @@ namespace ZusiMeterGaugesLib.Gauges
                 switch (value >>1)
                 {
                     case 0:
-                        device.FtdID = id = ZFtdID.Fahrkem;
+                        device.FtdID = id = ZFtdID.ZugsammelschieneMitBremse;
                         device.GaugeName = "Luftstrom Fbv";
                         break;
                     case 1:
-                        device.FtdID = id = ZFtdID.Zugkem;
+                        device.FtdID = id = ZFtdID.ZugsammelschieneOhneBremse;
                         device.GaugeName = "Luftstrom Zbv";
                         break;
                 }
 
-                if (id != ZFtdID.NotSet)
+                if (id != ZFtdID.Unknown)
                 {
                     device.UpdateValue(id);
                 }

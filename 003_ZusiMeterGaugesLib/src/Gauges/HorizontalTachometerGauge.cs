@@ -18,7 +18,7 @@ namespace ZusiMeterGaugesLib.Gauges
         /// ticks, so the order matters.
         /// </summary>
         private static double[] _maxima = { 100, 120, 140, 160, 200, 250, 300 };
-        private static ZFtdID[] _ids = new[] { ZFtdID.Velocity, ZFtdID.TrackMaxVelocity, ZFtdID.TargetVelocity };
+        private static ZFtdID[] _ids = new[] { ZFtdID.Geschwindigkeit, ZFtdID.HoechstGeschwindigkeit, ZFtdID.SollGeschwindigkeit };
 
         /// <summary>
         /// The default 0 raises no change callback, so Maximum is taken from _maxima only after
@@ -55,10 +55,10 @@ namespace ZusiMeterGaugesLib.Gauges
             switch (value)
             {
                 case IndicatorType.TrackMaxSpeed:
-                    IndicatorValue = _additionalIDs[ZFtdID.TrackMaxVelocity];
+                    IndicatorValue = _additionalIDs[ZFtdID.HoechstGeschwindigkeit];
                     break;
                 case IndicatorType.AFBTargetSpeed:
-                    IndicatorValue = _additionalIDs[ZFtdID.TargetVelocity];
+                    IndicatorValue = _additionalIDs[ZFtdID.SollGeschwindigkeit];
                     break;
             }
         }
@@ -115,14 +115,14 @@ namespace ZusiMeterGaugesLib.Gauges
         {
             base.SetFtdValue(e);
 
-            if (e.ID == ZFtdID.TrackMaxVelocity)
+            if (e.ID == ZFtdID.HoechstGeschwindigkeit)
             {
                 if (Indicator == IndicatorType.TrackMaxSpeed)
                 {
                     IndicatorValue = _additionalIDs[e.ID];
                 }
             }
-            else if (e.ID == ZFtdID.TargetVelocity)
+            else if (e.ID == ZFtdID.SollGeschwindigkeit)
             {
                 if (Indicator == IndicatorType.AFBTargetSpeed)
                 {

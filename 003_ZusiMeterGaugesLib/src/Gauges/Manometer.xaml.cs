@@ -20,7 +20,7 @@ namespace ZusiMeterGaugesLib.Gauges
         protected override void UpdateDevice(uint value)
         {
             // INVALID stays set when no case matches, and that skips the reading below.
-            ZFtdID ftd = ZFtdID.INVALID;
+            ZFtdID ftd = ZFtdID.Unknown;
 
             // Runs on every call, even when no case matches.
             this.device.ClearOverflow();
@@ -36,7 +36,7 @@ namespace ZusiMeterGaugesLib.Gauges
                 switch (value)
                 {
                     case 0:
-                        ftd = this.device.FtdID = ZFtdID.HLL;
+                        ftd = this.device.FtdID = ZFtdID.HauptluftleitungDruck;
 
                         this.device.DialStartAngle = -135;
                         this.device.DialEndAngle = 135;
@@ -48,7 +48,7 @@ namespace ZusiMeterGaugesLib.Gauges
                         this.device.HasPassepartout = false;
                         break;
                     case 1:
-                        ftd = this.device.FtdID = ZFtdID.HBL;
+                        ftd = this.device.FtdID = ZFtdID.FRM_PRESSURE_HB;
 
                         this.device.DialStartAngle = -135;
                         this.device.DialEndAngle = 135;
@@ -60,7 +60,7 @@ namespace ZusiMeterGaugesLib.Gauges
                         this.device.HasPassepartout = false;
                         break;
                     case 2:
-                        ftd = this.device.FtdID = ZFtdID.HLK;
+                        ftd = this.device.FtdID = ZFtdID.Manometer_HLB;
 
                         this.device.DialStartAngle = -135;
                         this.device.DialEndAngle = 135;
@@ -72,7 +72,7 @@ namespace ZusiMeterGaugesLib.Gauges
                         this.device.HasPassepartout = false;
                         break;
                     case 3:
-                        ftd = this.device.FtdID = ZFtdID.BZ;
+                        ftd = this.device.FtdID = ZFtdID.BremszylinderDruck;
 
                         // The 0–4 range uses a narrower arc than the 0–10 gauges.
                         this.device.DialStartAngle = -78;
@@ -86,7 +86,7 @@ namespace ZusiMeterGaugesLib.Gauges
                         break;
 
                     case 4:
-                        ftd = this.device.FtdID = ZFtdID.ZBH;
+                        ftd = this.device.FtdID = ZFtdID.Manometer_ZEITBEH;
 
                         this.device.DialStartAngle = -78;
                         this.device.DialEndAngle = 78;
@@ -99,7 +99,7 @@ namespace ZusiMeterGaugesLib.Gauges
                         break;
                 }
 
-                if (ftd != ZFtdID.INVALID)
+                if (ftd != ZFtdID.Unknown)
                 {
                     this.device.UpdateValue(ftd);
                 }

@@ -15,7 +15,7 @@ namespace ZusiMeterGaugesLib.Gauges
         /// These IDs are set up through SetAdditionalIDs on top of the base gauge's own. Their
         /// latest values are read from _additionalIDs.
         /// </summary>
-        private static ZFtdID[] _ids = new ZFtdID[] { ZFtdID.KilometerCounter, ZFtdID.TrackMaxSpeed, ZFtdID.AFBTargetSpeed };
+        private static ZFtdID[] _ids = new ZFtdID[] { ZFtdID.KilometerCounter, ZFtdID.HoechstGeschwindigkeit, ZFtdID.SollGeschwindigkeit };
         private DigitalDisplay _digitalDisplay;
 
         public static readonly DependencyProperty ExtraSourceProperty = DependencyProperty.Register("ExtraSource", typeof(ExtraSource), typeof(TachometerGauge),
@@ -77,7 +77,7 @@ namespace ZusiMeterGaugesLib.Gauges
                     Extra = Math.Round(KilometerCounter * 0.01) * 0.1;
                 }
             }
-            else if(e.ID == ZFtdID.TrackMaxSpeed)
+            else if(e.ID == ZFtdID.HoechstGeschwindigkeit)
             {
                 if (Indicator == IndicatorType.TrackMaxSpeed)
                 {
@@ -89,7 +89,7 @@ namespace ZusiMeterGaugesLib.Gauges
                     Extra = _additionalIDs[e.ID];
                 }
             }
-            else if (e.ID == ZFtdID.AFBTargetSpeed)
+            else if (e.ID == ZFtdID.SollGeschwindigkeit)
             {
                 if (Indicator == IndicatorType.AFBTargetSpeed)
                 {
@@ -143,11 +143,11 @@ namespace ZusiMeterGaugesLib.Gauges
                 case ExtraSource.TrackMaxSpeed:
                     HasExtra = true;
                     // Shows the last value stored for this ID.
-                    Extra = _additionalIDs[ZFtdID.TrackMaxSpeed];
+                    Extra = _additionalIDs[ZFtdID.HoechstGeschwindigkeit];
                     break;
                 case ExtraSource.AFBTargetSpeed:
                     HasExtra = true;
-                    Extra = _additionalIDs[ZFtdID.AFBTargetSpeed];
+                    Extra = _additionalIDs[ZFtdID.SollGeschwindigkeit];
                     break;
             }
         }
@@ -159,10 +159,10 @@ namespace ZusiMeterGaugesLib.Gauges
             switch(value)
             {
                 case IndicatorType.TrackMaxSpeed:
-                    IndicatorValue = _additionalIDs[ZFtdID.TrackMaxSpeed];
+                    IndicatorValue = _additionalIDs[ZFtdID.HoechstGeschwindigkeit];
                     break;
                 case IndicatorType.AFBTargetSpeed:
-                    IndicatorValue = _additionalIDs[ZFtdID.AFBTargetSpeed];
+                    IndicatorValue = _additionalIDs[ZFtdID.SollGeschwindigkeit];
                     break;
             }
         }

@@ -11,7 +11,7 @@ namespace ZusiMeterGaugesLib.Gauges {
 		}
 
 		protected override void UpdateDevice(uint value) {
-			FahrpultLib.ZFtdID id = FahrpultLib.ZFtdID.nullptr;
+			FahrpultLib.ZFtdID id = FahrpultLib.ZFtdID.Unknown;
 			this.device.ClearOverflow();
 			this.device.BeginUpdate();
 			try {
@@ -40,7 +40,7 @@ namespace ZusiMeterGaugesLib.Gauges {
 					this.device.Unit = MeasuringUnit.Voltage;
 					break;
 				}
-				if(id != FahrpultLib.ZFtdID.nullptr) {
+				if(id != FahrpultLib.ZFtdID.Unknown) {
 					this.device.UpdateValue(id);
 				}
 			} finally {
