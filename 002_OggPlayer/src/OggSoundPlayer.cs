@@ -180,7 +180,7 @@ namespace OggPlayer
 			this._player.RunWorkerAsync();
 		}
 
-		public void Dispose()
+		public new void Dispose()
 		{
 			// ReSharper disable once GCSuppressFinalizeForTypeWithoutDestructor
 			Dispose(true);
@@ -400,6 +400,9 @@ namespace OggPlayer
 							// Log the error that got us here.
 							Log.ErrorFormat("{0}: {1}", item.SoundFile, ex.ToString());
 						}
+
+						// Closes a caller's stream also when no OggSound took the item over.
+						item.Dispose();
 					}
 					finally
 					{
@@ -438,12 +441,9 @@ namespace OggPlayer
 			// the current sound's WaitOne returns.
 			this._sounds.Clear();
 
-			// Stop returns true only while playing. DidPlay is then raised here on the caller's
-			// thread and again by the worker for the same item.
-			if (this._ogg != null && this._ogg.Stop())
-			{
-				this.OnDidPlay(this._ogg.Item, true);
-			}
+			// Stop acts only while playing. The worker then raises DidPlay for the stopped sound
+			// once its WaitOne returns.
+			this._ogg?.Stop();
 		}
 
 		private Boolean IsValidSoundFile_impl(String soundFilePath)
