@@ -64,6 +64,7 @@ namespace ZusiMeterGaugesLib.Gauges
         /// </summary>
         public virtual void DidLoad()
         {
+            ZusiMeterGaugesLib.GaugeTemplates.GaugeTemplateBase.GetGaugeTemplate(this)?.ApplyTemplate(this);
             // Bubbles up from this control so an ancestor can register it for value updates.
             // Overrides of DidLoad call the base to keep this.
             this.RaiseEvent(new RoutedEventArgs(RegisterGaugeEvent, this));

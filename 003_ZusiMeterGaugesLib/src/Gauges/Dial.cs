@@ -1,6 +1,9 @@
+using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows;
+using System.Windows.Media;
 using ZusiMeterGaugesLib.Controls;
 
 namespace ZusiMeterGaugesLib.Gauges
@@ -207,9 +210,87 @@ namespace ZusiMeterGaugesLib.Gauges
 
         #endregion
 
+        #region StartAngle, EndAngle
+
+        /// <summary>
+        /// Angle in degrees of Minimum on the round scale; 0 points up and angles grow clockwise,
+        /// as for Gauge.NeedlePos.
+        /// </summary>
+        [Browsable(true), Category("Dial")]
+        public double StartAngle
+        {
+            get { return (double)GetValue(StartAngleProperty); }
+            set { SetValue(StartAngleProperty, value); }
+        }
+
+        public static readonly DependencyProperty StartAngleProperty =
+            DependencyProperty.Register("StartAngle", typeof(double), typeof(Dial), new FrameworkPropertyMetadata(-135.0, FrameworkPropertyMetadataOptions.AffectsRender));
+
+        [Browsable(true), Category("Dial")]
+        public double EndAngle
+        {
+            get { return (double)GetValue(EndAngleProperty); }
+            set { SetValue(EndAngleProperty, value); }
+        }
+
+        public static readonly DependencyProperty EndAngleProperty =
+            DependencyProperty.Register("EndAngle", typeof(double), typeof(Dial), new FrameworkPropertyMetadata(135.0, FrameworkPropertyMetadataOptions.AffectsRender));
+
+        #endregion
+
         #endregion
 
         #region Methoden
+
+        /// <summary>
+        /// Draws the round scale (HorizontalDial and VerticalDial draw their own): a major tick
+        /// every TickFrequency from Minimum, a small tick every SmallTickFrequency, and a label
+        /// (value / Scale) on every LabelingFrequency-th major tick, inside the ticks.
+        /// </summary>
+        protected override void Render(DrawingContext dc)
+        {
+            double range = Maximum - Minimum;
+            if (_updateCounter != 0 || range <= 0 || TickFrequency <= 0)
+                return;
+            var c = new Point(ActualWidth * 0.5, ActualHeight * 0.5);
+            double r = Math.Min(c.X, c.Y) - StrokeThickness;
+            double scale = Scale == 0 ? 1 : Scale;
+            double step = TickFrequency / scale;
+            var tf = new Typeface(FontFamily, FontStyle, FontWeight, FontStretch);
+            double dip = VisualTreeHelper.GetDpi(this).PixelsPerDip;
+            // At most 1000 ticks, so a tiny frequency cannot stall the drawing.
+            if (SmallTickFrequency > 0 && range / SmallTickFrequency <= 1000)
+            {
+                var thin = new Pen(Foreground, 1);
+                for (int i = 0; i * SmallTickFrequency <= range * (1 + 1e-9); i++)
+                    DrawTick(dc, thin, c, r, SmallTickLength, i * SmallTickFrequency / range);
+            }
+            var pen = new Pen(Foreground, StrokeThickness);
+            for (int n = 0; n * TickFrequency <= range * (1 + 1e-9) && n <= 1000; n++)
+            {
+                double a = DrawTick(dc, pen, c, r, TickLength, n * TickFrequency / range);
+                if (LabelingFrequency > 0 && n % LabelingFrequency == 0 && !(n == 0 && SuppressFirstTickLabel))
+                {
+                    double v = Math.Round((Minimum + n * TickFrequency) / scale, 6);
+                    var text = new FormattedText(v == 0 || step >= 1 ? v.ToString() : v.ToString("N1"), CultureInfo.CurrentCulture,
+                        FlowDirection.LeftToRight, tf, FontSize, Foreground, dip);
+                    double lr = r - TickLength - InscriptionOffset - 2 - Math.Max(text.Width, text.Height) * 0.5;
+                    dc.DrawText(text, new Point(c.X + Math.Sin(a) * lr - text.Width * 0.5, c.Y - Math.Cos(a) * lr - text.Height * 0.5));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Draws one tick inwards from radius r at the fraction f (0 to 1) of the scale and returns
+        /// its angle in radians.
+        /// </summary>
+        private double DrawTick(DrawingContext dc, Pen pen, Point c, double r, double length, double f)
+        {
+            double a = (StartAngle + (EndAngle - StartAngle) * f) * Math.PI / 180;
+            double sin = Math.Sin(a), cos = Math.Cos(a);
+            dc.DrawLine(pen, new Point(c.X + sin * r, c.Y - cos * r), new Point(c.X + sin * (r - length), c.Y - cos * (r - length)));
+            return a;
+        }
 
         /// <summary>
         /// Calls may nest. Each one needs a matching EndUpdate before the final Render happens.

@@ -87,6 +87,11 @@ namespace ZusiMeterGaugesLib.Gauges
                                                      new FrameworkPropertyMetadata(typeof(ZugInfoGauge)));
         }
 
+        public override System.Collections.Generic.IEnumerable<ZProgID> GetProgIDs()
+        {
+            return new[] { ZProgID.Buchfahrplan };
+        }
+
         public override void SetProgValue(ProgramDataEventArgs e)
         {
             if (e.ID == ZProgID.Buchfahrplan)

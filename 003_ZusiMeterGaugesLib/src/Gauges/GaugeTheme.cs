@@ -1,0 +1,24 @@
+namespace ZusiMeterGaugesLib.Gauges
+{
+    /// <summary>
+    /// Colour theme of a gauge. The names from WhiteOnBlack on build the brush resource keys
+    /// "GaugeTheme.&lt;name&gt;.Background/Foreground" (GaugeThemeManager).
+    /// </summary>
+    public enum GaugeTheme
+    {
+        Unset,
+        Default,
+        WhiteOnBlack,
+        BlackOnWhite,
+        Steuerwagen,
+        Tachometer,
+        Manometer,
+        Dynamometer,
+        Amperemeter,
+        Voltmeter,
+        Gyrometer,
+        Torquemeter,
+        Accelerometer,
+        Flowmeter,
+    }
+}

@@ -1,0 +1,12 @@
+namespace ZusiMeterGaugesLib.Gauges
+{
+    /// <summary>
+    /// Colour of a lit LED.
+    /// </summary>
+    public enum LEDColor
+    {
+        Red,
+        Green,
+        Yellow,
+    }
+}

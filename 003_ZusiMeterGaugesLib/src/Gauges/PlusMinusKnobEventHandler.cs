@@ -1,0 +1,4 @@
+namespace ZusiMeterGaugesLib.Gauges
+{
+    public delegate void PlusMinusKnobEventHandler(object sender, PlusMinusKnobEventArgs e);
+}

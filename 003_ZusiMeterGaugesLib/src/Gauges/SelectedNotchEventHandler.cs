@@ -1,0 +1,4 @@
+namespace ZusiMeterGaugesLib.Gauges
+{
+    public delegate void SelectedNotchEventHandler(object sender, SelectedNotchEventArgs e);
+}

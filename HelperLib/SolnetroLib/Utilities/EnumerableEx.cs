@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+namespace SolnetroLib.Utilities
+{
+	public static class EnumerableEx
+	{
+		/// <summary>
+		/// Returns the matching items as a new list, so the source may be changed while the result
+		/// is iterated.
+		/// </summary>
+		public static List<T> FindAll<T>(this IEnumerable<T> source, Predicate<T> match)
+		{
+			var result = new List<T>();
+			foreach (var item in source)
+			{
+				if (match(item))
+					result.Add(item);
+			}
+			return result;
+		}
+	}
+}
