@@ -48,6 +48,7 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
         /// </summary>
         private bool? _isSteuerwagen;
         private readonly uint _selectedVariant;
+        private readonly IndicatorType _indicator;
         private readonly string _displayGroup;
         private readonly string _displayName;
         private readonly string _gaugeName;
@@ -126,6 +127,7 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             _valueMultiplier = x.GetAttrValue("ValueMultiplier", double.NaN);
             _isSteuerwagen = x.GetAttrValue("IsSteuerwagen", default(bool?));
             _selectedVariant = x.GetAttrValue("SelectedVariant", 0u);
+            _indicator = x.GetAttrEnum("Indicator", IndicatorType.Off);
         }
 
         protected abstract Gauge CreateGauge();
@@ -161,6 +163,7 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
                 obj.SetPropertyValueIf("IsSteuerwagen", _isSteuerwagen, _isSteuerwagen != null);
             }
             obj.SetPropertyValueIf("SelectedVariant", _selectedVariant, _selectedVariant != 0u);
+            obj.SetPropertyValueIf("Indicator", _indicator, _indicator != IndicatorType.Off);
             obj.SetPropertyValueIf("FtdID", _ftdId, (int)_ftdId != 0);
             obj.SetPropertyValueIf("GaugeName", _gaugeName, !string.IsNullOrEmpty(_gaugeName));
             obj.SetPropertyValueIf("Unit", _unit, (int)_unit != 0);
@@ -220,6 +223,8 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             // "type" and "Name" are omitted when empty.
             writer.WriteAttributeStringIfNotEmpty("type", _typeName);
             writer.WriteAttributeStringIfNotEmpty("Name", _gaugeName);
+            writer.WriteAttributeStringIfNotEmpty("displayGroup", _displayGroup);
+            writer.WriteAttributeStringIfNotEmpty("displayName", _displayName);
             WriteAttributes(writer, gc, _attributeNames1);
             // Gauge settings are written only when Device holds an IGauge.
             PropertyInfo prop = gc.GetType().GetProperty("Device");

@@ -17,9 +17,11 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
         /// Filled from AltID child elements and written back in the same order.
         /// </summary>
         private List<ZFtdID> _altIds = new List<ZFtdID>();
+        private readonly GaugeTheme _theme;
         public LinearGaugeTemplate(XNamespace ns, XElement x, float version)
                 : base(ns, x, version)
         {
+            _theme = x.GetAttrEnum("Theme", GaugeTheme.Default);
             foreach (var e in x.Elements("AltID"))
             {
                 // Enum.Parse accepts a member name or a number and is case-sensitive. Any other
@@ -34,6 +36,8 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             if (obj is Gauge g)
             {
                 g.SetAdditionalIDs(_altIds);
+                if (_theme != GaugeTheme.Default)
+                    GaugeThemeManager.SetTheme(g, _theme);
             }
         }
 

@@ -120,6 +120,8 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             writer.WriteAttribute("sizeY", _sizeY);
             // Unlike the gauge templates, "type" is written even when empty.
             writer.WriteAttributeString("type", _typeName);
+            writer.WriteAttributeStringIfNotEmpty("displayGroup", _displayGroup);
+            writer.WriteAttributeStringIfNotEmpty("displayName", _displayName);
             if (gc is RailRunner.RailRunner g)
             {
                 // A volume of 0.5 is not written. On reload the attribute is then absent and

@@ -1,13 +1,13 @@
 namespace ZusiMeterGaugesLib.Gauges
 {
     /// <summary>
-    /// Colour theme of a gauge. The names from WhiteOnBlack on build the brush resource keys
+    /// Colour theme of a gauge; Default is no theme, as the attached property's Unset. The names from WhiteOnBlack on build the brush resource keys
     /// "GaugeTheme.&lt;name&gt;.Background/Foreground" (GaugeThemeManager).
     /// </summary>
     public enum GaugeTheme
     {
         Unset,
-        Default,
+        Default = Unset,
         WhiteOnBlack,
         BlackOnWhite,
         Steuerwagen,

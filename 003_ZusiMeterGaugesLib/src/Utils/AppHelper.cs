@@ -7,9 +7,9 @@ namespace ZusiMeterGaugesLib.Utils
     public static class AppHelper
     {
         /// <summary>
-        /// Process names of the simulator, Zusi 3 first.
+        /// Process name of the simulator, as the method names it.
         /// </summary>
-        private static readonly string[] _zusiProcessNames = { "ZusiSim", "Zusi" };
+        private static readonly string[] _zusiProcessNames = { "Zusi" };
 
         /// <summary>
         /// Gives the focus back to the simulator after a click on a gauge, so its keyboard input
