@@ -212,7 +212,8 @@ namespace FahrpultLib
 		}
 
 		/// <summary>
-		/// Reads the attributes of a node up to its end marker, which is left for the caller.
+		/// Reads the attributes of a node, which holds no child nodes, up to its end marker, which is
+		/// left for the caller.
 		/// </summary>
 		private static void ReadAttributes(BinaryReader br, Action<short, int> read)
 		{
@@ -220,18 +221,9 @@ namespace FahrpultLib
 			while ((len = br.ReadInt32()) >= 0)
 			{
 				short id = br.ReadInt16();
-				if (len == 0)
-				{
-					// Child nodes are not expected here; they are read past.
-					br.Dump(StreamWriter.Null, 0, 1);
-					br.ReadInt32();
-				}
-				else
-				{
-					long end = br.BaseStream.Position + len - 2;
-					read(id, len - 2);
-					br.BaseStream.Position = end;
-				}
+				long end = br.BaseStream.Position + len - 2;
+				read(id, len - 2);
+				br.BaseStream.Position = end;
 			}
 			br.BaseStream.Seek(-4, SeekOrigin.Current);
 		}

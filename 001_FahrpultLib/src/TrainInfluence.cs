@@ -28,7 +28,7 @@ namespace FahrpultLib
 
 		/// <summary>
 		/// Reads the child nodes until a negative length, which is left unread for the caller.
-		/// Further settings nodes are appended to the first one.
+		/// Further settings nodes are appended to the first one; other attributes are skipped.
 		/// </summary>
 		internal TrainInfluence(BinaryReader br)
 		{
@@ -36,23 +36,19 @@ namespace FahrpultLib
 			while (headerLength >= 0)
 			{
 				short id = br.ReadInt16();
-				if (headerLength == 0 && id == 2)
-				{
-					if (_indusiSettings == null)
-						_indusiSettings = new IndusiSettings(br);
-					else
-						_indusiSettings.Append(br);
-				}
-				else if (headerLength == 0 && id == 3)
-					_indusiRunningData = new IndusiRunningData(br);
-				else if (headerLength == 0)
-					// An unknown child node is read past the same way as this node.
-					new TrainInfluence(br);
-				else
+				if (headerLength > 0)
 					br.Skip(headerLength - 2);
-				// Consumes the end marker of a child node that its parser left unread.
-				if (headerLength == 0)
+				else
+				{
+					if (id == 2 && _indusiSettings == null)
+						_indusiSettings = new IndusiSettings(br);
+					else if (id == 2)
+						_indusiSettings.Append(br);
+					else if (id == 3)
+						_indusiRunningData = new IndusiRunningData(br);
+					// Consumes the end marker of the child node that its parser left unread.
 					br.ReadInt32();
+				}
 				headerLength = br.ReadInt32();
 			}
 			br.BaseStream.Seek(-4, SeekOrigin.Current);

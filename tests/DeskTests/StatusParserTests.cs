@@ -96,7 +96,7 @@ namespace DeskTests
 		[Fact]
 		public void StromabnehmerDecodesUpAndRisingBits()
 		{
-			var sa = new Stromabnehmer(Reader(BitConverter(0x21 | 0x10)));
+			var sa = new Stromabnehmer(Reader(PantographBits(0x21 | 0x10)));
 			Assert.True(sa.SA1);
 			Assert.False(sa.SA1_Hebt);
 			Assert.True(sa.SA2_Hebt);
@@ -110,7 +110,7 @@ namespace DeskTests
 			Assert.Equal(8, changes.Count);
 		}
 
-		static byte[] BitConverter(int bits) => System.BitConverter.GetBytes((float)bits);
+		static byte[] PantographBits(int bits) => System.BitConverter.GetBytes((float)bits);
 
 		[Fact]
 		public void SifaAndTuerenReadTheirFields()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SolnetroLib.Utilities
 {
@@ -11,13 +12,7 @@ namespace SolnetroLib.Utilities
 		/// </summary>
 		public static List<T> FindAll<T>(this IEnumerable<T> source, Predicate<T> match)
 		{
-			var result = new List<T>();
-			foreach (var item in source)
-			{
-				if (match(item))
-					result.Add(item);
-			}
-			return result;
+			return source.Where(item => match(item)).ToList();
 		}
 	}
 }
