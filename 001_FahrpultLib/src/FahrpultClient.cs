@@ -40,7 +40,6 @@ namespace FahrpultLib
 			_tcp = new TcpClient();
 			_tcp.Connect(host, port);
 			_stream = _tcp.GetStream();
-			_closed = 0;
 			OnDebug(0, string.Format("connected to {0}:{1}", host, port));
 			new Thread(ReadLoop) { IsBackground = true, Name = "FahrpultClient" }.Start();
 
@@ -58,7 +57,7 @@ namespace FahrpultLib
 			Send(0x0002, 0x0003, m =>
 			{
 				WriteNodeStart(m, 0x000A);
-				foreach (var id in ftdIds ?? new ZFtdID[0])
+				foreach (var id in ftdIds)
 					m.WriteAttribute(0x0001, (short)id);
 				WriteNodeEnd(m);
 				if (operationData)
@@ -67,7 +66,7 @@ namespace FahrpultLib
 					WriteNodeEnd(m);
 				}
 				WriteNodeStart(m, 0x000C);
-				foreach (var id in progIds ?? new ZProgID[0])
+				foreach (var id in progIds)
 					m.WriteAttribute(0x0001, (short)id);
 				WriteNodeEnd(m);
 			});
@@ -152,7 +151,7 @@ namespace FahrpultLib
 					{
 						HandleMessage(new BinaryReader(m));
 					}
-					catch (Exception ex) when (ex is IOException || ex is InvalidDataException || ex is ArgumentException)
+					catch (Exception ex) when (ex is IOException || ex is InvalidDataException || ex is ArgumentException || ex is InvalidOperationException)
 					{
 						OnDebug(1, "message not readable: " + ex.Message);
 					}
@@ -361,7 +360,7 @@ namespace FahrpultLib
 		private void DumpNode(BinaryReader br, string title)
 		{
 			var m = new MemoryStream();
-			using (var writer = new StreamWriter(m, Encoding.UTF8, 1024, true))
+			using (var writer = new StreamWriter(m, new UTF8Encoding(false), 1024, true))
 			{
 				br.Dump(writer, 1, 1);
 			}

@@ -2,11 +2,14 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using FahrpultLib;
 using Simulator;
 using Xunit;
 using ZusiKlassenLib.Buchfahrplan;
+using static DeskTests.Frames;
 
 namespace DeskTests
 {
@@ -78,6 +81,30 @@ namespace DeskTests
 
 			SpinWait.SpinUntil(() => text().Contains("INPUT "), 5000);
 			Assert.Contains("INPUT Zuordnung=1 Kommando=2 Aktion=IncrUp Schalterpos=0", text());
+		}
+
+		[Fact]
+		public void UnreadableAndUnknownMessagesAreReportedAndTheSessionGoesOn()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var events = new BlockingCollection<EventArgs>();
+			using var client = new FahrpultClient();
+			client.DebugMessage += (s, e) => { if (e.Category == 1) events.Add(e); };
+			client.DriverCabData += (s, e) => events.Add(e);
+			client.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, new ZHello("Test", "1.0"));
+			using var simulator = listener.AcceptTcpClient();
+			listener.Stop();
+
+			// A combination switch whose function node stops at an attribute it does not know, before its end marker.
+			var combiSwitch = Node(2, Node(5, Attr(9, BitConverter.GetBytes(-2))));
+			simulator.GetStream().Write(Node(2, Node(0x0B, combiSwitch)).Concat(Node(2, Node(0x0F, Byte(1, 7))))
+				.Concat(Node(2, Node(0x0A, Single((short)ZFtdID.Geschwindigkeit, 22.5f)))).ToArray());
+			Assert.StartsWith("message not readable", Take<DebugMessageEventArgs>(events).Message);
+			var dump = Take<DebugMessageEventArgs>(events).Message;
+			Assert.StartsWith("unknown message 0x0002/0x000F", dump);
+			Assert.DoesNotContain('\uFEFF', dump);
+			Assert.Equal(22.5f, Take<DriverCabEventArgs>(events).Value);
 		}
 
 		[Fact]
