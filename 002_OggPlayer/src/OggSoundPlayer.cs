@@ -180,7 +180,7 @@ namespace OggPlayer
 			this._player.RunWorkerAsync();
 		}
 
-		public new void Dispose()
+		public void Dispose()
 		{
 			// ReSharper disable once GCSuppressFinalizeForTypeWithoutDestructor
 			Dispose(true);

@@ -27,7 +27,7 @@ namespace SovomaLib
 		/// </summary>
 		public static void WriteAttribute(this Stream s, short id, string value)
 		{
-			WriteAttribute(s, id, Encoding.UTF8.GetBytes(value ?? string.Empty));
+			WriteAttribute(s, id, Encoding.UTF8.GetBytes(value));
 		}
 
 		private static void WriteAttribute(Stream s, short id, byte[] data)

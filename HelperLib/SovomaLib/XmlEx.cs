@@ -21,8 +21,6 @@ namespace SovomaLib
 			if (a == null)
 				return defaultValue;
 			Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-			if (type.IsEnum)
-				return (T)Enum.Parse(type, a.Value);
 			return (T)Convert.ChangeType(a.Value, type, CultureInfo.InvariantCulture);
 		}
 
