@@ -1,16 +1,38 @@
 // The stand-in for the simulator's TCP server (the simulator is a Windows program that no machine here has).
 // Usage: Simulator [port=1436] [script file]   — runs until Ctrl+C, SIGTERM or end of stdin.
+using System;
+using System.IO;
 using System.Runtime.InteropServices;
+using System.Threading;
 using Simulator;
 
-int port = 1436, a = 0;
-if (args.Length > a && int.TryParse(args[a], out int p)) { port = p; a++; }
+int port = 1436;
+int a = 0;
+if (args.Length > a && int.TryParse(args[a], out int p))
+{
+	port = p;
+	a++;
+}
 string[] script = args.Length > a ? File.ReadAllLines(args[a]) : Array.Empty<string>();
 var done = new ManualResetEventSlim();
-using var sigInt = PosixSignalRegistration.Create(PosixSignal.SIGINT, c => { c.Cancel = true; done.Set(); });
-using var sigTerm = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; done.Set(); });
+using var sigInt = PosixSignalRegistration.Create(PosixSignal.SIGINT, c =>
+{
+	c.Cancel = true;
+	done.Set();
+});
+using var sigTerm = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c =>
+{
+	c.Cancel = true;
+	done.Set();
+});
 using var server = new SimulatorServer(port, script, Console.Out);
 server.Start();
-new Thread(() => { while (Console.In.ReadLine() != null) { } done.Set(); }) { IsBackground = true }.Start();
+new Thread(() =>
+{
+	while (Console.In.ReadLine() != null)
+	{
+	}
+	done.Set();
+}) { IsBackground = true }.Start();
 done.Wait();
 server.Stop();
