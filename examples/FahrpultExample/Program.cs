@@ -3,6 +3,7 @@
 // Usage: FahrpultExample <host> <port> <seconds> <Zuordnung> <KeyboardAction> <ZFtdID or ZProgID name>...
 using System;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
 using FahrpultLib;
 
@@ -14,9 +15,18 @@ if (args.Length < 5)
 var names = args.Skip(5).ToList();
 var ftdIds = names.Where(n => Enum.IsDefined(typeof(ZFtdID), n)).Select(Enum.Parse<ZFtdID>).ToList();
 var progIds = names.Where(n => Enum.IsDefined(typeof(ZProgID), n)).Select(Enum.Parse<ZProgID>).ToList();
-var command = new KeyboardCommand(int.Parse(args[3]), Enum.Parse<KeyboardAction>(args[4]), KeyboardCommand.Auto);
+KeyboardCommand command;
+try
+{
+	command = new KeyboardCommand(int.Parse(args[3]), Enum.Parse<KeyboardAction>(args[4]), KeyboardCommand.Auto);
+}
+catch (ArgumentException ex)
+{
+	Console.WriteLine($"keyboard command refused: {ex.Message}");
+	return 1;
+}
 
-using var client = new FahrpultClient();
+var client = new FahrpultClient();
 var ended = new ManualResetEventSlim();
 client.ClientAccepted += (s, e) =>
 {
@@ -34,7 +44,15 @@ client.ProgramData += (s, e) => Console.WriteLine($"program value {e.ID}: {Descr
 client.InputData += (s, e) => Console.WriteLine($"input: {e.Input}");
 client.DebugMessage += (s, e) => Console.WriteLine($"debug {e.Category}: {e.Message}");
 client.Disconnected += (s, e) => ended.Set();
-client.Connect(args[0], int.Parse(args[1]), new ZHello("FahrpultExample", "1.0"));
+try
+{
+	client.Connect(args[0], int.Parse(args[1]), new ZHello("FahrpultExample", "1.0"));
+}
+catch (SocketException ex)
+{
+	Console.WriteLine($"cannot connect to {args[0]}:{args[1]}: {ex.Message}");
+	return 1;
+}
 
 new Thread(() => { if (Console.ReadLine() != null) ended.Set(); }) { IsBackground = true }.Start();
 ended.Wait(TimeSpan.FromSeconds(double.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture)));

@@ -3,8 +3,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Sockets;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using FahrpultLib;
 using ZusiMeterGaugesLib.Controls;
 using ZusiMeterGaugesLib.Gauges;
@@ -27,13 +29,16 @@ static class Program
 
         // Every gauge raises RegisterGauge when it loads; the ones that bubble up here get values.
         var gauges = new List<IGauge>();
-        var preview = new LayoutPreview();
+        // The preview enables its gauges only when IsReadOnly is set.
+        var preview = new LayoutPreview { IsReadOnly = true };
         preview.AddHandler(ComponentControl.RegisterGaugeEvent, new RoutedEventHandler((s, e) =>
         {
             if (e.OriginalSource is IGauge g && !gauges.Contains(g))
                 gauges.Add(g);
         }));
-        var window = new Window { Title = layout, Content = new Border { Child = preview } };
+        var border = new Border { Child = preview };
+        border.SetBinding(Border.BackgroundProperty, new Binding("Background") { Source = preview.LayoutBackground });
+        var window = new Window { Title = layout, Content = border };
         window.Loaded += (s, e) => preview.ShowPreview(layout);
 
         var client = new FahrpultClient();
@@ -54,7 +59,17 @@ static class Program
                     gauges.SelectMany(g => g.GetProgIDs()).Distinct().ToList(), false);
         });
         // Once the layout is shown, every gauge has loaded and registered.
-        window.ContentRendered += (s, e) => client.Connect(host, port, new ZHello("GaugesExample", "1.0"));
+        window.ContentRendered += (s, e) =>
+        {
+            try
+            {
+                client.Connect(host, port, new ZHello("GaugesExample", "1.0"));
+            }
+            catch (SocketException ex)
+            {
+                window.Title = $"{layout}: no values, cannot connect to {host}:{port}: {ex.Message}";
+            }
+        };
         window.Closed += (s, e) => client.Dispose();
         app.Run(window);
     }
