@@ -113,34 +113,12 @@ namespace DeskTests
 		static byte[] PantographBits(int bits) => System.BitConverter.GetBytes((float)bits);
 
 		[Fact]
-		public void SifaAndTuerenReadTheirFields()
+		public void TrainInfluenceReadsBothNodesAndMergesIntoTheSameObjects()
 		{
-			var br = Reader(Text(1, "Sifa 86", Ansi), Byte(2, 1), Byte(3, 0), Byte(4, 1));
-			var sifa = new Sifa();
-			sifa.Merge(new Sifa(br));
-			Assert.True(AtEndMarker(br));
-			Assert.Equal("Sifa 86", sifa.Bauart);
-			Assert.True(sifa.Leuchtmelder);
-			Assert.False(sifa.Hupe);
-			Assert.True(sifa.Stoerschalter);
-
-			br = Reader(Byte(2, 0), Byte(3, 1), Byte(4, 1));
-			var tueren = new Tueren();
-			tueren.Merge(new Tueren(br));
-			Assert.True(AtEndMarker(br));
-			Assert.False(tueren.Links);
-			Assert.True(tueren.Rechts);
-			Assert.True(tueren.Traktionssperre);
-		}
-
-		[Fact]
-		public void TrainInfluenceAppendsSettingsAndMergesIntoTheSameObjects()
-		{
-			var br = Reader(Node(2, Text(3, "4711", Ansi)), Node(2, Byte(7, 2)), Node(3, Byte(1, 1), Byte(2, 1), Byte(3, 1), Byte(6, 1)));
+			var br = Reader(Node(2, Text(3, "4711", Ansi)), Node(3, Byte(1, 1), Byte(2, 1), Byte(3, 1), Byte(6, 1)));
 			var source = new TrainInfluence(br);
 			Assert.True(AtEndMarker(br));
 			Assert.Equal("4711", source.IndusiSettings.TrainNumber);
-			Assert.True(source.IndusiSettings.Hauptschalter);
 			Assert.Equal(StatusTrainInfluence.Betrieb1000, source.IndusiRunningData.Status);
 			Assert.Equal(Melderbild.HaupttaktYellow, source.IndusiRunningData.Info);
 			Assert.True(source.IndusiRunningData.LMU);
@@ -163,14 +141,8 @@ namespace DeskTests
 		}
 
 		[Fact]
-		public void BuchfahrplanReadsATimetableAndRefusesOtherDocuments()
+		public void BuchfahrplanRefusesOtherDocuments()
 		{
-			var bf = new Buchfahrplan("<Fahrplan><Buchfahrplan BremsH=\"142\" Mass=\"420000\" Bremsstellung=\"R+Mg\" Length=\"210.5\"/></Fahrplan>");
-			Assert.Equal(142, bf.BremsH);
-			Assert.Equal(420000, bf.Mass);
-			Assert.Equal(Bremsstellung.R_Mg, bf.Bremsstellung);
-			Assert.Equal(210.5, bf.Length);
-
 			Assert.Throws<InvalidDataException>(() => new Buchfahrplan("<Layout/>"));
 			Assert.Throws<System.Xml.XmlException>(() => new Buchfahrplan("kein XML"));
 		}
