@@ -245,12 +245,14 @@ namespace ZusiMeterGaugesLib.Gauges
         /// <summary>
         /// Draws the round scale (HorizontalDial and VerticalDial draw their own): a major tick
         /// every TickFrequency from Minimum, a small tick every SmallTickFrequency, and a label
-        /// (value / Scale) on every LabelingFrequency-th major tick, inside the ticks.
+        /// (value / Scale) on every LabelingFrequency-th major tick, inside the ticks. Range and
+        /// frequencies may all be negative (braking forces): only their ratios are used, so the
+        /// scale is drawn whenever the ticks and the range have the same sign.
         /// </summary>
         protected override void Render(DrawingContext dc)
         {
             double range = Maximum - Minimum;
-            if (_updateCounter != 0 || range <= 0 || TickFrequency <= 0)
+            if (_updateCounter != 0 || range * TickFrequency <= 0)
                 return;
             var c = new Point(ActualWidth * 0.5, ActualHeight * 0.5);
             double r = Math.Min(c.X, c.Y) - StrokeThickness;
@@ -259,14 +261,14 @@ namespace ZusiMeterGaugesLib.Gauges
             var tf = new Typeface(FontFamily, FontStyle, FontWeight, FontStretch);
             double dip = VisualTreeHelper.GetDpi(this).PixelsPerDip;
             // At most 1000 ticks, so a tiny frequency cannot stall the drawing.
-            if (SmallTickFrequency > 0 && range / SmallTickFrequency <= 1000)
+            if (range / SmallTickFrequency > 0 && range / SmallTickFrequency <= 1000)
             {
                 var thin = new Pen(Foreground, 1);
-                for (int i = 0; i * SmallTickFrequency <= range * (1 + 1e-9); i++)
+                for (int i = 0; i <= range / SmallTickFrequency * (1 + 1e-9); i++)
                     DrawTick(dc, thin, c, r, SmallTickLength, i * SmallTickFrequency / range);
             }
             var pen = new Pen(Foreground, StrokeThickness);
-            for (int n = 0; n * TickFrequency <= range * (1 + 1e-9) && n <= 1000; n++)
+            for (int n = 0; n <= range / TickFrequency * (1 + 1e-9) && n <= 1000; n++)
             {
                 double a = DrawTick(dc, pen, c, r, TickLength, n * TickFrequency / range);
                 if (LabelingFrequency > 0 && n % LabelingFrequency == 0 && !(n == 0 && SuppressFirstTickLabel))

@@ -96,7 +96,8 @@ namespace ZusiMeterGaugesLib.Gauges
 
         /// <summary>
         /// Runs on Loaded. Device is overwritten even when no "device" child is found, so it can
-        /// become null here.
+        /// become null here. Then the current variant is applied once, packed as the change
+        /// callbacks pack it, since they do not run for the default variant 0.
         /// </summary>
         protected virtual void DidLoad()
         {
@@ -111,6 +112,7 @@ namespace ZusiMeterGaugesLib.Gauges
                 template.ApplyTemplate(device);
             }
             Device = device;
+            UpdateDevice((SelectedVariant << 1) | (IsSteuerwagen ? 1u : 0));
         }
 
         /// <summary>
