@@ -121,7 +121,7 @@ namespace ZusiMeterGaugesLib.Editors
                     case BackgroundMode.Color:
                         dlg.UseDefaultTexture = false;
                         dlg.UseTexture = false;
-                        dlg.UseDefaultColor = _instance.Color.HasValue;
+                        dlg.UseDefaultColor = !_instance.Color.HasValue;
                         dlg.Color = _instance.Color;
                         break;
 
