@@ -44,8 +44,8 @@ namespace ZusiMeterGaugesLib.DigitalGauges
         protected override void UpdateDevice(uint value)
         {
             // The value is ignored, and each call flips between coordinates and track kilometre.
-            // ShowUTM defaults to true, so the display starts with coordinates and the first call
-            // switches away from them.
+            // ShowUTM defaults to true, so the display starts with coordinates and the first call,
+            // which GaugeControlBase.DidLoad makes on load, switches away from them.
             ShowUTM = !ShowUTM;
         }
     }
