@@ -553,11 +553,12 @@ namespace ZusiMeterGaugesLib.Gauges
         }
 
         /// <summary>
-        /// Only Value can raise Overflow; the indicator is clamped silently by the round dial.
+        /// Only Value can raise Overflow, when it leaves the range between Minimum and Maximum in
+        /// either direction; the indicator is clamped silently by the round dial.
         /// </summary>
         private void UpdateNeedlePos()
         {
-            if (Value < Minimum || Value > Maximum)
+            if (Value < Math.Min(Minimum, Maximum) || Value > Math.Max(Minimum, Maximum))
             {
                 Overflow = true;
             }
