@@ -209,6 +209,9 @@ namespace ZusiMeterGaugesLib.Gauges
                 Minute = value % 60;
                 value /= 60;
                 Hour = value % 24;
+
+                // OnValueChanged ran inside base.SetFtdValue, before the parts above were set.
+                UpdateTimeString();
             }
             else if (e.ID == _ids[1])
             {
