@@ -24,8 +24,7 @@ namespace FahrpultLib
 			}
 			while (true)
 			{
-				// Unknown ids are not skipped; their payload would be read as the next length, so
-				// only the listed ids are supported.
+				// Unknown ids are skipped; the length counts the two id bytes.
 				switch ((CombiSwitchVariableID)br.ReadInt16())
 				{
 					case CombiSwitchVariableID.Function:
@@ -33,6 +32,9 @@ namespace FahrpultLib
 						break;
 					case CombiSwitchVariableID.Parameter:
 						_parameter = br.ReadSingle();
+						break;
+					default:
+						br.Skip(len - 2);
 						break;
 				}
 				len = br.ReadInt32();
@@ -104,6 +106,9 @@ namespace FahrpultLib
 							break;
 						case CombiSwitchVariableID.MaxNotch:
 							_maxNotch = br.ReadInt16();
+							break;
+						default:
+							br.Skip(len - 2);
 							break;
 					}
 				}

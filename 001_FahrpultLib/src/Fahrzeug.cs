@@ -106,6 +106,10 @@ namespace FahrpultLib
 					case 4:
 						_dynamischeBremse = (br.ReadByte() == 2);
 						break;
+					default:
+						// An unknown field is skipped; the length counts the two id bytes.
+						br.Skip(headerLength - 2);
+						break;
 				}
 				headerLength = br.ReadInt32();
 			}

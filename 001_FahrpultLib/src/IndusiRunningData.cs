@@ -147,6 +147,10 @@ namespace FahrpultLib
 					case 6:
 						_lm1000Hz = br.ReadByte() != 0;
 						break;
+					default:
+						// An unknown field is skipped; the length counts the two id bytes.
+						br.Skip(headerLength - 2);
+						break;
 				}
 				headerLength = br.ReadInt32();
 			}

@@ -199,19 +199,19 @@ namespace FahrpultLib
 				if (istd._basicData != null)
 				{
 					if (_basicData == null)
-						_basicData = new TrainData();
+						BasicData = new TrainData();
 					_basicData.Merge(istd._basicData);
 				}
 				if (istd._reservedTrainData != null)
 				{
 					if (_reservedTrainData == null)
-						_reservedTrainData = new TrainData();
+						ReservedTrainData = new TrainData();
 					_reservedTrainData.Merge(istd._reservedTrainData);
 				}
 				if (istd._currentTrainData != null)
 				{
 					if (_currentTrainData == null)
-						_currentTrainData = new TrainData();
+						CurrentTrainData = new TrainData();
 					_currentTrainData.Merge(istd._currentTrainData);
 				}
 			}
@@ -269,6 +269,11 @@ namespace FahrpultLib
 						
 					case 10:
 						_luftabsperrhahn = br.ReadByte() == 2;
+						break;
+					
+					default:
+						// An unknown field is skipped; the length counts the two id bytes.
+						br.Skip(headerLength - 2);
 						break;
 				}
 				headerLength = br.ReadInt32();

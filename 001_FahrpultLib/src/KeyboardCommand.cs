@@ -68,6 +68,11 @@ namespace FahrpultLib
 					case 5:
 						Parameter = br.ReadSingle();
 						break;
+					
+					default:
+						// An unknown field is skipped; the length counts the two id bytes.
+						br.Skip(headerLength - 2);
+						break;
 				}
 				headerLength = br.ReadInt32();
 			}

@@ -96,6 +96,10 @@ namespace FahrpultLib
 					case 4:
 						_stoerschalter = br.ReadByte() != 0;
 						break;
+					default:
+						// An unknown field is skipped; the length counts the two id bytes.
+						br.Skip(headerLength - 2);
+						break;
 				}
 				headerLength = br.ReadInt32();
 			}

@@ -144,10 +144,16 @@ namespace FahrpultLib
 						 break;
                     case 6:
                         // The mode is read only when the field carries exactly one payload byte;
-                        // other lengths leave the payload unread.
+                        // other lengths are skipped.
                         if (headerLength == 3)
                         _modus = (IndusiModus) br.ReadByte();
+                        else
+                            br.Skip(headerLength - 2);
                         break;
+					default:
+						// An unknown field is skipped; the length counts the two id bytes.
+						br.Skip(headerLength - 2);
+						break;
 				}
 				headerLength = br.ReadInt32();
 			}

@@ -96,8 +96,9 @@ namespace DeskTests
 			using var simulator = listener.AcceptTcpClient();
 			listener.Stop();
 
-			// A combination switch whose function node stops at an attribute it does not know, before its end marker.
-			var combiSwitch = Node(2, Node(5, Attr(9, BitConverter.GetBytes(-2))));
+			// A combination switch whose function node ends with -2 instead of its end marker.
+			var function = Node(5, Word(5, 3));
+			var combiSwitch = Node(2, function.Take(function.Length - 4).Concat(BitConverter.GetBytes(-2)).ToArray());
 			simulator.GetStream().Write(Node(2, Node(0x0B, combiSwitch)).Concat(Node(2, Node(0x0F, Byte(1, 7))))
 				.Concat(Node(2, Node(0x0A, Single((short)ZFtdID.Geschwindigkeit, 22.5f)))).ToArray());
 			Assert.StartsWith("message not readable", Take<DebugMessageEventArgs>(events).Message);

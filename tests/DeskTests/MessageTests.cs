@@ -48,8 +48,9 @@ namespace DeskTests
 		[Fact]
 		public void CombiSwitchReadsFunctionNodesAndNeedsTheirEndMarker()
 		{
-			var function = Node(5, Word(5, 3), Single(6, 1.5f));
-			var br = Reader(Text(1, "Fahrschalter", Encoding.UTF8), Word(2, 4), Word(3, 2), Word(4, 8), function);
+			// The unknown attribute 9 is skipped in the switch and in its function.
+			var function = Node(5, Attr(9, 1, 2), Word(5, 3), Single(6, 1.5f));
+			var br = Reader(Text(1, "Fahrschalter", Encoding.UTF8), Attr(9, 1, 2), Word(2, 4), Word(3, 2), Word(4, 8), function);
 			var cs = new CombiSwitch(br);
 			Assert.True(AtEndMarker(br));
 			Assert.Equal(("Fahrschalter", 4, 2, 8), (cs.Name, cs.CurrentNotch, cs.CenterPos, cs.MaxNotch));

@@ -22,7 +22,8 @@ namespace DeskTests
 		[Fact]
 		public void FahrzeugReadsItsFieldsAndLeavesTheEndMarker()
 		{
-			var br = Reader(Attr(1, 3, 0), Attr(2, 5, 0), Byte(3, 2), Byte(4, 1));
+			// The unknown field 9 is skipped.
+			var br = Reader(Attr(1, 3, 0), Attr(9, 1, 2), Attr(2, 5, 0), Byte(3, 2), Byte(4, 1));
 			var f = new Fahrzeug(br);
 			Assert.Equal(3, (int)f.NullstellungsZwang);
 			Assert.Equal(5, (int)f.Traktionssperre);
@@ -34,7 +35,7 @@ namespace DeskTests
 		[Fact]
 		public void NotbremssystemReadsA1252StringAndMergesOnlyChanges()
 		{
-			var br = Reader(Text(1, "NBÜ 2004", Ansi), Byte(2, 3), Byte(3, 1), Byte(5, 2));
+			var br = Reader(Text(1, "NBÜ 2004", Ansi), Attr(7, 1, 2), Byte(2, 3), Byte(3, 1), Byte(5, 2));
 			var source = new Notbremssystem(br);
 			Assert.True(AtEndMarker(br));
 
@@ -63,13 +64,15 @@ namespace DeskTests
 			Assert.Equal(2, (int)td.Zugart);
 			Assert.Equal(7, (int)td.Modus);
 
-			Assert.Equal(0, (int)new TrainData(Reader(Attr(6, 7, 0))).Modus);
+			// A mode field of another length and an unknown field are skipped.
+			var other = new TrainData(Reader(Attr(6, 7, 0), Attr(9, 1, 2), Word(1, 90)));
+			Assert.Equal((0, 90u), ((int)other.Modus, other.BRH));
 		}
 
 		[Fact]
 		public void IndusiSettingsReadsNestedTrainDataAndMergesIntoExistingSets()
 		{
-			var br = Reader(Byte(1, 1), Text(3, "4711", Ansi), Node(4, Word(1, 80)), Node(6, Word(1, 95)), Byte(7, 2));
+			var br = Reader(Byte(1, 1), Attr(11, 1, 2), Text(3, "4711", Ansi), Node(4, Word(1, 80)), Node(6, Word(1, 95)), Byte(7, 2));
 			var source = new IndusiSettings(br);
 			Assert.True(AtEndMarker(br));
 			Assert.Equal("4711", source.TrainNumber);
@@ -82,7 +85,9 @@ namespace DeskTests
 			Assert.Equal("4711", source.TrainNumber);
 
 			var target = new IndusiSettings();
+			var targetChanges = Changes(target);
 			target.Merge(source);
+			Assert.Contains("BasicData", targetChanges);
 			var basic = target.BasicData;
 			var changes = Changes(basic);
 			target.Merge(new IndusiSettings(Reader(Node(4, Word(1, 85)))));
