@@ -69,7 +69,16 @@ namespace OggPlayer
 			}
 
 			this._wave = new WaveOut();
-			this._wave.Init(this._vorbis);
+			try
+			{
+				this._wave.Init(this._vorbis);
+			}
+			catch
+			{
+				// No caller holds this sound yet, so it releases the reader and the device itself.
+				this.Dispose();
+				throw;
+			}
 			this._wave.Volume = item.Volume;
 
 			// Fires both when the sound ends and after Stop(), so WaitOne returns in either case.

@@ -176,7 +176,6 @@ namespace OggPlayer
 			// starts it, including IsValidSoundFile.
 			this._player = new BackgroundWorker { WorkerSupportsCancellation = true };
 			this._player.DoWork += PlayLoop;
-			this._player.RunWorkerCompleted += PlayLoopCompleted;
 			this._player.RunWorkerAsync();
 		}
 
@@ -342,11 +341,6 @@ namespace OggPlayer
 			}
 		}
 
-		private void PlayLoopCompleted(Object sender, RunWorkerCompletedEventArgs e)
-		{
-			this._completedEvent.Set();
-		}
-
 		private void PlayLoop(Object sender, DoWorkEventArgs e)
 		{
 			BackgroundWorker worker = sender as BackgroundWorker;
@@ -427,6 +421,10 @@ namespace OggPlayer
 
 				this._ogg.Destroy(ref _ogg);
 			}
+
+			// Set here and not in RunWorkerCompleted, which is posted to the creating thread's
+			// context, so a UI thread waiting in Destroy would never receive it.
+			this._completedEvent.Set();
 		}
 
 		#region WrappedMethods
@@ -492,9 +490,11 @@ namespace OggPlayer
 
 		private void Destroy_impl()
 		{
-			// CancelAsync only sets a flag. The Set wakes an idle worker so it can see that flag,
-			// then the wait allows up to 11 s (11 * 1000 ms) for the loop to finish.
+			// CancelAsync only sets a flag. The Stop ends a playing sound and the Set wakes an idle
+			// worker so it can see that flag, then the wait allows up to 11 s (11 * 1000 ms) for the
+			// loop to finish.
 			this._player.CancelAsync();
+			this._ogg?.Stop();
 			this._haveJobsEvent.Set();
 			this._completedEvent.WaitOne(11 * 1000);
 		}
