@@ -198,6 +198,9 @@ namespace ZusiMeterGaugesLib.Classes
         {
             _color = bs.Color;
             _filename = bs.Filename;
+            // The mode setter builds the brush only when the mode changes.
+            if (_backgroundMode == bs.BackgroundMode)
+                UpdateBrush();
             BackgroundMode = bs.BackgroundMode;
         }
         #endregion

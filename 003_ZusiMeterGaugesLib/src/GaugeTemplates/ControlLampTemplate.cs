@@ -73,11 +73,13 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
 
         protected override void WriteAttributes(XmlWriter writer, ZusiMeterGaugesLib.Interfaces.IGaugeControl gc)
         {
+            // The control's own id, which the user may have changed since the template was read.
+            ZFtdID id = gc.GetPropertyValue<ZFtdID>("FtdID");
             (gc as DependencyObject).SetPropertyValueIf("FtdID", (ZFtdID)0, true);
 
             base.WriteAttributes(writer, gc);
 
-            (gc as DependencyObject).SetPropertyValueIf("FtdID", _id, true);
+            (gc as DependencyObject).SetPropertyValueIf("FtdID", id, true);
             if (gc is ControlLamp g)
             {
                 writer.WriteAttribute("id", g.FtdID);

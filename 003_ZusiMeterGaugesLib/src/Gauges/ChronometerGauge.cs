@@ -314,13 +314,15 @@ namespace ZusiMeterGaugesLib.Gauges
         {
             double hour12 = ((int)value) % 12;
 
-            NeedlePosHour = hour12 * 30 + this.Minute * 0.5 + this.Second / 600;
+            NeedlePosHour = hour12 * 30 + this.Minute * 0.5 + this.Second / 120;
         }
 
         private void OnMinuteChanged(double value)
         {
             // Minute needle: 6 degrees per minute plus 0.1 per second, e.g. 24 min 30 s gives 147.
             NeedlePosMinute = value * 6 + this.Second * 0.1;
+            // The hour needle moves with the minutes too, also when the hour stays the same.
+            NeedlePosHour = this.Hour * 30 + value * 0.5 + this.Second / 120;
         }
 
         private void OnSecondChanged(double value)

@@ -25,6 +25,7 @@ namespace ZusiMeterGaugesLib.Gauges
             // Wird Teil der Render-Kette
 
             CallOnRenderBase = true;
+            AdditionalLabels = new ObservableCollection<AdditionalLabel>();
         }
 
         #region Properties
@@ -39,8 +40,8 @@ namespace ZusiMeterGaugesLib.Gauges
         }
 
         /// <summary>
-        /// The default collection is created once at registration, so every Dial that never assigns
-        /// its own list shares that single instance. This property has no AffectsRender flag, so
+        /// Each Dial gets its own collection in its constructor, so no two dials share the default
+        /// one created at registration. This property has no AffectsRender flag, so
         /// replacing or editing the collection does not redraw the dial by itself.
         /// </summary>
         public static readonly DependencyProperty AdditionalLabelsProperty =

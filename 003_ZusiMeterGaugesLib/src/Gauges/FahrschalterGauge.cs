@@ -228,8 +228,10 @@ namespace ZusiMeterGaugesLib.Gauges
                 lvTmp = (value - range) / (Maximum - range);
             }
 
-            // Calculating the value between 0 and 1: ensure it
-            lvTmp = Math.Max(0, Math.Min(1, lvTmp));
+            // Calculating the value between 0 and 1: ensure it. A range of a single notch (Neutral 1
+            // braking, or Neutral at Maximum - 1 driving) divides 0 by 0; that notch gives 0, as
+            // the first notch of a longer range does.
+            lvTmp = double.IsNaN(lvTmp) ? 0 : Math.Max(0, Math.Min(1, lvTmp));
 
             // Transform the value to a position
             return (ActualWidth - 27) * lvTmp + 4.5;

@@ -104,10 +104,10 @@ namespace ZusiMeterGaugesLib.Gauges
 
         private static void OnDefaultThemeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            // A new default is applied only while Theme still equals the old default. If Theme was
-            // set to something else, for example Voltmeter, default changes are ignored. Theme
-            // itself is not rewritten.
-            if (GetTheme(d) == (GaugeTheme)e.OldValue)
+            // A new default is applied only while Theme is unset or still equals the old default.
+            // If Theme was set to something else, for example Voltmeter, default changes are
+            // ignored. Theme itself is not rewritten.
+            if (GetTheme(d) == GaugeTheme.Unset || GetTheme(d) == (GaugeTheme)e.OldValue)
             {
                 ApplyTheme_(d as Control, (GaugeTheme)e.NewValue);
             }

@@ -52,12 +52,13 @@ namespace ZusiMeterGaugesLib.Gauges
                 {
                     // Spacing is the tick's share of the range times the pixel span. For range
                     // 0–100, small tick 5 and width 226, the span is 200 and the spacing is 10.
-                    // The loop bounds skip both ends, which get the end marks instead.
+                    // The loop bounds skip both ends, which get the end marks instead. A zero or
+                    // negative spacing draws none.
                     f = _dial.SmallTickFrequency / (_dial.Maximum - _dial.Minimum);
                     off = (right - left) * f;
                     y = cy - _dial.SmallTickLength;
                     var x = left + off;
-                    while (x < right)
+                    while (off > 0 && x < right)
                     {
                         _dc.DrawLine(penTicks, new Point(x, cy), new Point(x, y));
                         x += off;

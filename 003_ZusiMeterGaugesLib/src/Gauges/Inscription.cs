@@ -17,15 +17,14 @@ namespace ZusiMeterGaugesLib.Gauges
         }
 
         /// <summary>
-        /// Measured once on Loaded at a fixed 12 units and normal weight, not the real FontSize or
-        /// weight. Later changes to text or size are not re-checked. Null or empty text is skipped.
+        /// Measured once on Loaded at the real FontSize and weight. Later changes to text or size are not re-checked. Null or empty text is skipped.
         /// </summary>
         private void Inscription_Loaded(object sender, RoutedEventArgs e)
         {
             if (!string.IsNullOrEmpty(this.Text))
             {
-                var typeFace = new Typeface(FontFamily, FontStyle, FontWeights.Normal, FontStretch);
-                var text = new FormattedText(Text, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, typeFace, 12.0, Foreground);
+                var typeFace = new Typeface(FontFamily, FontStyle, FontWeight, FontStretch);
+                var text = new FormattedText(Text, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, typeFace, FontSize, Foreground);
                 if (text.Width > this.ActualWidth || text.Height > this.ActualHeight)
                 {
                     // When the text does not fit, the line height is fixed to FontSize so that

@@ -242,7 +242,7 @@ namespace ZusiMeterGaugesLib.Gauges
             // At least one notch must stay free so a selectable position exists. Index 0 is
             // released first, then the last entry in the set. With no notches the set ends up
             // empty.
-            while (this.LockedNotches.Count >= this.Notches.Count)
+            while (this.LockedNotches.Count > 0 && this.LockedNotches.Count >= this.Notches.Count)
             {
                 if (this.LockedNotches.Contains((uint)0))
                 {
@@ -302,7 +302,7 @@ namespace ZusiMeterGaugesLib.Gauges
 
                     // entweder locked oder selektiert
                     Brush? brush = null;
-                    if (i == (int)SelectedNotch)
+                    if (i == (int)(SelectedNotch % Notches.Count))
                         brush = SelectedLabelBrush;
                     if (LockedNotches.Contains((uint)i))
                         brush = LockedLabelBrush;
@@ -335,13 +335,17 @@ namespace ZusiMeterGaugesLib.Gauges
 
         private static void OnLockedNotchesChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            // The replaced set no longer reaches this knob.
+            if (e.OldValue is ObservableCollection<uint> old)
+                old.CollectionChanged -= (d as Knob).LockedNotches_CollectionChanged;
             (d as Knob).OnLockedNotchesChanged((ObservableCollection<uint>)e.NewValue);
         }
 
         private void OnLockedNotchesChanged(ObservableCollection<uint> value)
         {
             // A replacement set gets the same lock check on later edits, but it is not checked
-            // when it is assigned.
+            // when it is assigned. Subscribed once, also for the set the constructor subscribed.
+            value.CollectionChanged -= LockedNotches_CollectionChanged;
             value.CollectionChanged += LockedNotches_CollectionChanged;
         }
 
@@ -387,7 +391,7 @@ namespace ZusiMeterGaugesLib.Gauges
             }
             this.NotchPos = newPos;
 
-            this.Backlit = this.LitNotches.Contains(value);
+            this.Backlit = this.LitNotches.Contains(Notches.Count > 0 ? value % (uint)Notches.Count : value);
             SelectedNotchChanged?.Invoke(this, new SelectedNotchEventArgs((int)value));
         }
 

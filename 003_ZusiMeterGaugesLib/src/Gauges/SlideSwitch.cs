@@ -205,11 +205,11 @@ namespace ZusiMeterGaugesLib.Gauges
             if (w > 0.0 && Labels.Count > 0)
             {
                 var count = Labels.Count;
-                // The first count - 1 notches sit at i * w / count, and the last one sits at w -
-                // 20. Example: width 202 with three labels gives w = 200 and notches at 0, 66.67
-                // and 180.
+                // The first count - 1 notches sit at i * (w - 20) / (count - 1), under the labels
+                // that OnRender spaces the same way, and the last one sits at w - 20. Example:
+                // width 202 with three labels gives w = 200 and notches at 0, 90 and 180.
                 for (var i = 0; i < count - 1; i++)
-                    Notches.Add(i * w / count);
+                    Notches.Add(i * (w - 20.0) / (count - 1));
 
                 Notches.Add(w - 20.0);
             }

@@ -14,8 +14,8 @@ namespace ZusiMeterGaugesLib.Gauges
         #region Static fields
 
         /// <summary>
-        /// Fixed scale steps. SelectedMaximum is an index into this array, so index 3 means a scale
-        /// of 160.
+        /// Fixed scale steps, the default of Maxima. SelectedMaximum is an index into Maxima, so with
+        /// these steps index 3 means a scale of 160.
         /// </summary>
         private static Double[] _maxima = new Double[] { 100, 120, 140, 160, 200, 250, 300 };
 
@@ -140,15 +140,15 @@ namespace ZusiMeterGaugesLib.Gauges
             device.ClearOverflow();
             if (e.Upwards)
             {
-                // Stops at the last step (300). Assigning the index also runs
+                // Stops at the last step (300 by default). Assigning the index also runs
                 // OnSelectedMaximumChanged, which raises Dirty.
-                if (SelectedMaximum < _maxima.Length - 1)
-                    device.Maximum = _maxima[++SelectedMaximum];
+                if (SelectedMaximum < Maxima.Count - 1)
+                    device.Maximum = Maxima[(int)++SelectedMaximum];
             }
             else
             {
                 if (SelectedMaximum > 0)
-                    device.Maximum = _maxima[--SelectedMaximum];
+                    device.Maximum = Maxima[(int)--SelectedMaximum];
             }
         }
 
@@ -162,15 +162,15 @@ namespace ZusiMeterGaugesLib.Gauges
             template?.ApplyTemplate(device);    // Applies a Gauge-specific template to the gauge
 
             // Brings the index in line with the device's maximum, so 160 gives index 3. A value
-            // not among the steps, such as 180, is replaced by 100 and the index is left as it
-            // was.
+            // not among the steps, such as 180, is replaced by the step of the index, which is
+            // left as it was.
             var v = device.Maximum;
-            if (v != _maxima[SelectedMaximum])
+            if (v != Maxima[(int)SelectedMaximum])
             {
                 var found = false;
-                for (int i = 0; i < _maxima.Length; i++)
+                for (int i = 0; i < Maxima.Count; i++)
                 {
-                    if (_maxima[i] == v)
+                    if (Maxima[i] == v)
                     {
                         SelectedMaximum = (UInt32)i;
                         found = true;
@@ -179,7 +179,7 @@ namespace ZusiMeterGaugesLib.Gauges
                     }
                 }
                 if (!found)
-                    device.Maximum = _maxima[0];     // Discard the specified value   
+                    device.Maximum = Maxima[(int)SelectedMaximum];     // Discard the specified value   
             }
         }
 
@@ -223,8 +223,8 @@ namespace ZusiMeterGaugesLib.Gauges
         private void OnSelectedMaximumChanged(UInt32 value)
         {
             OnDirty();
-            // Every accepted index raises Dirty and takes the device scale from the fixed steps.
-            device.Maximum = _maxima[value];
+            // Every accepted index raises Dirty and takes the device scale from Maxima.
+            device.Maximum = Maxima[(int)value];
         }
 
         #endregion

@@ -32,13 +32,14 @@ namespace ZusiMeterGaugesLib.Gauges {
 		}
 
 		/// <summary>
-		/// Releasing either button stops the repeat, and clearing the timer lets the next press
-		/// start a new one.
+		/// Releasing either button stops the repeat, also outside the control, which holds the
+		/// mouse while pressed; clearing the timer lets the next press start a new one.
 		/// </summary>
 		private void UpDown_MouseUp(object sender, MouseButtonEventArgs e) {
 			if(this._timer != null) {
 				this._timer.Stop();
 				this._timer = null;
+				this.ReleaseMouseCapture();
 			}
 		}
 
@@ -52,6 +53,7 @@ namespace ZusiMeterGaugesLib.Gauges {
 				this._timer.Tick += this.Timer_Tick;
 				this._upwards = false;
 				this._timer.Start();
+				this.CaptureMouse();
 				// Steps once right away so a short click still counts, then repeats every 500 ms
 				// while held.
 				this.OnTick();
@@ -68,6 +70,7 @@ namespace ZusiMeterGaugesLib.Gauges {
 				this._timer.Tick += this.Timer_Tick;
 				this._upwards = true;
 				this._timer.Start();
+				this.CaptureMouse();
 				this.OnTick();
 			}
 		}

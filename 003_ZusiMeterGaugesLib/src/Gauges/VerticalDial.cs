@@ -68,14 +68,14 @@ namespace ZusiMeterGaugesLib.Gauges
                 {
                     // Step in pixels is realHeight * frequency / range. Example: 200 px, range
                     // 0..100, frequency 5 gives a 10 px step. Sub-ticks start one step below the
-                    // top and stop before the bottom.
+                    // top and stop before the bottom. A zero or negative step draws none.
                     a = _dial.SmallTickFrequency / (_dial.Maximum - _dial.Minimum);
                     b = realHeight * a;
                     x3 = x1 - _dial.SmallTickLength;
 
                     y3 = y1 + b;
 
-                    while (y3 < y2)
+                    while (b > 0 && y3 < y2)
                     {
                         _dc.DrawLine(subPen, new Point(x1, y3), new Point(x3, y3));
                         y3 += b;

@@ -11,9 +11,11 @@ namespace ZusiMeterGaugesLib.Gauges
     public class VoltmeterGauge : Gauge
     {
         /// <summary>
-        /// These extra IDs are registered with the base gauge, which keeps a value for each.
+        /// These extra IDs are registered with the base gauge, which keeps a value for each. The
+        /// variants pick them by index, 0 and 1 on the catenary scale, so the catenary voltage comes
+        /// first.
         /// </summary>
-        private static ZFtdID[] _ids = { ZFtdID.SifaBremsregler, ZFtdID.Strom, ZFtdID.Amperemeter, ZFtdID.Fahrleitungsspannung };
+        private static ZFtdID[] _ids = { ZFtdID.Fahrleitungsspannung, ZFtdID.SifaBremsregler, ZFtdID.Strom, ZFtdID.Amperemeter };
 
         static VoltmeterGauge()
         {
