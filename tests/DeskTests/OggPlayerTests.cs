@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Runtime.Loader;
 using System.Threading;
 using System.Threading.Tasks;
 using OggPlayer;
@@ -10,7 +12,7 @@ namespace DeskTests
 {
 	/// <summary>
 	/// The player is one instance per process: the tests of this one class run one after another,
-	/// and none calls Destroy, which would leave the instance disposed for the other tests.
+	/// and none calls Destroy on it, which would leave the instance disposed for the other tests.
 	/// </summary>
 	public class OggPlayerTests
 	{
@@ -136,6 +138,40 @@ namespace DeskTests
 			Assert.Equal(
 				new[] { "Will tone440.ogg", "Did tone440.ogg False", "Will tone660.ogg", "Did tone660.ogg True" },
 				recorder.WaitFor("Did tone660.ogg True"));
+		}
+
+		/// <summary>
+		/// A UI thread's context: what is posted to it does not run while the thread waits.
+		/// </summary>
+		private sealed class WaitingUiContext : SynchronizationContext
+		{
+			public override void Post(SendOrPostCallback d, Object state)
+			{
+			}
+		}
+
+		[Fact]
+		public void DestroyOnAUiThreadStopsTheSoundThatPlays()
+		{
+			// A player of its own from a second load of its assembly, since Destroy leaves the
+			// process's instance disposed.
+			var player = new AssemblyLoadContext(null).LoadFromAssemblyPath(typeof(OggSoundPlayer).Assembly.Location).GetType(typeof(OggSoundPlayer).FullName);
+			var took = TimeSpan.MaxValue;
+			var ui = new Thread(() =>
+			{
+				SynchronizationContext.SetSynchronizationContext(new WaitingUiContext());
+				player.GetMethod("PlaySound", new[] { typeof(String), typeof(Boolean) })
+					.Invoke(null, new Object[] { Path.Combine(AppContext.BaseDirectory, "Data", "long13s.ogg"), false });
+				Thread.Sleep(500);
+				var clock = Stopwatch.StartNew();
+				player.GetMethod("Destroy").Invoke(null, null);
+				took = clock.Elapsed;
+			});
+			ui.Start();
+			ui.Join();
+
+			// The wait in Destroy gives up after 11 s, before the 13 s sound would end.
+			Assert.True(took < TimeSpan.FromSeconds(5), $"Destroy took {took}");
 		}
 
 		[Fact]
