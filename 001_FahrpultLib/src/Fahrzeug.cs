@@ -107,7 +107,6 @@ namespace FahrpultLib
 						_dynamischeBremse = (br.ReadByte() == 2);
 						break;
 					default:
-						// An unknown field is skipped; the length counts the two id bytes.
 						br.Skip(headerLength - 2);
 						break;
 				}

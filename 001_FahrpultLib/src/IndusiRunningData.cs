@@ -148,7 +148,6 @@ namespace FahrpultLib
 						_lm1000Hz = br.ReadByte() != 0;
 						break;
 					default:
-						// An unknown field is skipped; the length counts the two id bytes.
 						br.Skip(headerLength - 2);
 						break;
 				}

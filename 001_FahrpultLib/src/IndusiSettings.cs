@@ -270,9 +270,8 @@ namespace FahrpultLib
 					case 10:
 						_luftabsperrhahn = br.ReadByte() == 2;
 						break;
-					
+						
 					default:
-						// An unknown field is skipped; the length counts the two id bytes.
 						br.Skip(headerLength - 2);
 						break;
 				}

@@ -68,9 +68,8 @@ namespace FahrpultLib
 					case 5:
 						Parameter = br.ReadSingle();
 						break;
-					
+
 					default:
-						// An unknown field is skipped; the length counts the two id bytes.
 						br.Skip(headerLength - 2);
 						break;
 				}

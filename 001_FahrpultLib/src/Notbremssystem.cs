@@ -174,9 +174,8 @@ namespace FahrpultLib
 					case 5:
 						_mode = (ModeNotbremssystem) br.ReadByte();
 						break;
-					
+						
 					default:
-						// An unknown field is skipped; the length counts the two id bytes.
 						br.Skip(headerLength - 2);
 						break;
 				}

@@ -97,7 +97,6 @@ namespace FahrpultLib
 						_stoerschalter = br.ReadByte() != 0;
 						break;
 					default:
-						// An unknown field is skipped; the length counts the two id bytes.
 						br.Skip(headerLength - 2);
 						break;
 				}

@@ -151,7 +151,6 @@ namespace FahrpultLib
                             br.Skip(headerLength - 2);
                         break;
 					default:
-						// An unknown field is skipped; the length counts the two id bytes.
 						br.Skip(headerLength - 2);
 						break;
 				}

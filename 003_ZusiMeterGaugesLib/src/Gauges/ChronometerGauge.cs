@@ -322,7 +322,7 @@ namespace ZusiMeterGaugesLib.Gauges
             // Minute needle: 6 degrees per minute plus 0.1 per second, e.g. 24 min 30 s gives 147.
             NeedlePosMinute = value * 6 + this.Second * 0.1;
             // The hour needle moves with the minutes too, also when the hour stays the same.
-            NeedlePosHour = this.Hour * 30 + value * 0.5 + this.Second / 120;
+            OnHourChanged(this.Hour);
         }
 
         private void OnSecondChanged(double value)

@@ -17,7 +17,8 @@ namespace ZusiMeterGaugesLib.Gauges
         }
 
         /// <summary>
-        /// Measured once on Loaded at the real FontSize and weight. Later changes to text or size are not re-checked. Null or empty text is skipped.
+        /// Measured once on Loaded at the real FontSize and weight. Later changes to text or size are
+        /// not re-checked. Null or empty text is skipped.
         /// </summary>
         private void Inscription_Loaded(object sender, RoutedEventArgs e)
         {
