@@ -16,7 +16,7 @@ namespace FahrpultLib
 		{
 			// Only -1 (Auto) triggers the lookup; any other value, including 0, is stored
 			// unchanged.
-			if (command == -1)
+			if (command == Auto)
 			{
 				int tempCommand = GetCommand(zuordnung, action);
 				// A lookup result of 0 means no automatic command exists for this pair, so
@@ -26,7 +26,7 @@ namespace FahrpultLib
 					throw new ArgumentException(
 						string.Format(
 							"Für die Zuordnung {0} kann bei Tastaturaktion {1} kein automatisches " +
-							"Tastaturkommando festgelegt werden.", zuordnung, (int)(short)action));
+							"Tastaturkommando festgelegt werden.", zuordnung, (int)action));
 				}
 				else
 					Kommando = tempCommand;
@@ -39,8 +39,8 @@ namespace FahrpultLib
 			: this(zuordnung, action, 0, 0, command) {}
 
 		/// <summary>
-		/// Reads tagged fields until a negative length marker; unknown ids are skipped without
-		/// consuming their payload.
+		/// Reads tagged fields until a negative length marker; unknown ids are skipped with their
+		/// payload.
 		/// </summary>
 		public KeyboardCommand(BinaryReader br)
 		{
@@ -224,7 +224,7 @@ namespace FahrpultLib
 		private int SelectCommand(KeyboardAction action, params int[] values)
 		{
 			// Actions are 1-based on the wire, so action 1 maps to values[0].
-			int index = ((int) (short) action) - 1;
+			int index = (int) action - 1;
 			// Actions beyond DecrUp, such as Absolute and Joystick, fall back to values[0], the
 			// first action's code.
 			return (index <= (int) KeyboardAction.DecrUp - 1) ? values[index] : values[0];
@@ -233,37 +233,37 @@ namespace FahrpultLib
 
 	public sealed class KeyboardCommandDown : KeyboardCommand
 	{
-		public KeyboardCommandDown(int zuordnung, int command = -1) :
+		public KeyboardCommandDown(int zuordnung, int command = Auto) :
 			base(zuordnung, KeyboardAction.Down, command) {}
 	}
 
 	public sealed class KeyboardCommandUp : KeyboardCommand
 	{
-		public KeyboardCommandUp(int zuordnung, int command = -1) :
+		public KeyboardCommandUp(int zuordnung, int command = Auto) :
 			base(zuordnung, KeyboardAction.Up, command) {}
 	}
 
 	public sealed class KeyboardCommandIncrDown : KeyboardCommand
 	{
-		public KeyboardCommandIncrDown(int zuordnung, int command = -1) :
+		public KeyboardCommandIncrDown(int zuordnung, int command = Auto) :
 			base(zuordnung, KeyboardAction.IncrDown, command) {}
 	}
 
 	public sealed class KeyboardCommandIncrUp : KeyboardCommand
 	{
-		public KeyboardCommandIncrUp(int zuordnung, int command = -1) :
+		public KeyboardCommandIncrUp(int zuordnung, int command = Auto) :
 			base(zuordnung, KeyboardAction.IncrUp, command) {}
 	}
 
 	public sealed class KeyboardCommandDecrDown : KeyboardCommand
 	{
-		public KeyboardCommandDecrDown(int zuordnung, int command = -1) :
+		public KeyboardCommandDecrDown(int zuordnung, int command = Auto) :
 			base(zuordnung, KeyboardAction.DecrDown, command) {}
 	}
 
 	public sealed class KeyboardCommandDecrUp : KeyboardCommand
 	{
-		public KeyboardCommandDecrUp(int zuordnung, int command = -1) :
+		public KeyboardCommandDecrUp(int zuordnung, int command = Auto) :
 			base(zuordnung, KeyboardAction.DecrUp, command) {}
 	}
 
@@ -272,7 +272,7 @@ namespace FahrpultLib
 	/// </summary>
 	public sealed class KeyboardCommandAbsolute : KeyboardCommand
 	{
-		public KeyboardCommandAbsolute(int zuordnung, int pos, int command = -1) :
+		public KeyboardCommandAbsolute(int zuordnung, int pos, int command = Auto) :
 			base(zuordnung, KeyboardAction.Absolute, pos, 0, command) {}
 	}
 
@@ -281,7 +281,7 @@ namespace FahrpultLib
 		/// <summary>
 		/// Joystick sends the axis value as the float parameter with position 0.
 		/// </summary>
-		public JoystickCommand(int zuordnung, float value, int command = -1) :
+		public JoystickCommand(int zuordnung, float value, int command = Auto) :
 			base(zuordnung, KeyboardAction.Joystick, 0, value, command) {}
 	}
 }

@@ -146,7 +146,7 @@ namespace FahrpultLib
                         // The mode is read only when the field carries exactly one payload byte;
                         // other lengths are skipped.
                         if (headerLength == 3)
-                        _modus = (IndusiModus) br.ReadByte();
+                            _modus = (IndusiModus) br.ReadByte();
                         else
                             br.Skip(headerLength - 2);
                         break;
