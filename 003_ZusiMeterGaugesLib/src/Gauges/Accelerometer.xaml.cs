@@ -21,7 +21,7 @@ namespace ZusiMeterGaugesLib.Gauges
         /// </summary>
         protected override void UpdateDevice(uint value)
         {
-            ZFtdID ftdId = 0;
+            ZFtdID ftdId = ZFtdID.Unknown;
             device.ClearOverflow();
             device.BeginUpdate();
             try
@@ -39,7 +39,7 @@ namespace ZusiMeterGaugesLib.Gauges
                     case 4: device.GaugeName = "Drehbeschl. Y-Achse"; device.Unit = MeasuringUnit.Drehbeschleunigung; break;
                     case 5: device.GaugeName = "Drehbeschl. Z-Achse"; device.Unit = MeasuringUnit.Drehbeschleunigung; break;
                 }
-                if (ftdId != 0)
+                if (ftdId != ZFtdID.Unknown)
                 {
                     device.UpdateValue(ftdId);
                 }

@@ -17,7 +17,7 @@ namespace ZusiMeterGaugesLib.Gauges
 
         protected override void UpdateDevice(uint value)
         {
-            ZFtdID ftdId = 0;
+            ZFtdID ftdId = ZFtdID.Unknown;
             device.ClearOverflow();
             device.BeginUpdate();
             try
@@ -48,8 +48,8 @@ namespace ZusiMeterGaugesLib.Gauges
                         device.Unit = MeasuringUnit.Currentx1000;
                         break;
                 }
-                // An ID of 0 skips the value update but keeps the new name and scale.
-                if (ftdId != 0)
+                // An Unknown ID skips the value update but keeps the new name and scale.
+                if (ftdId != ZFtdID.Unknown)
                 {
                     device.UpdateValue(ftdId);
                 }

@@ -20,7 +20,7 @@ namespace ZusiMeterGaugesLib.Gauges
         public BrakeManometerGauge()
         {
             SetAdditionalIDs(_ids);
-            // The needle follows FRM_PRESSURE_HL through the base class. FRM_PRESSURE_HB is
+            // The needle follows HauptluftleitungDruck through the base class. FRM_PRESSURE_HB is
             // registered as an additional ID and drives the indicator.
             this.FtdID = ZFtdID.HauptluftleitungDruck;
 

@@ -213,9 +213,8 @@ namespace ZusiMeterGaugesLib.Gauges
                 // OnValueChanged ran inside base.SetFtdValue, before the parts above were set.
                 UpdateTimeString();
             }
-            else if (e.ID == _ids[1])
+            else if (e.ID == ZFtdID.FRM_DATE)
             {
-                // _ids[1] is FRM_DATE; reordering _ids changes which ID reaches this branch.
                 UpdateTimeString();
             }
         }

@@ -28,7 +28,7 @@ namespace ZusiMeterGaugesLib.Gauges
 
         /// <summary>
         /// This establishes a python-like self. It is not required to call "Device.SetFtdValue ()",
-        /// just do "SetFtdIDValue ()". Device just comes in handy on the high-level area.
+        /// just do "SetFtdValue ()". Device just comes in handy on the high-level area.
         /// </summary>
         public IGauge Device { get { return this; } }
 
@@ -71,7 +71,7 @@ namespace ZusiMeterGaugesLib.Gauges
         }
 
         /// <summary>
-        /// Fetches all addition IDs.
+        /// Fetches all additional IDs.
         /// </summary>
         /// <returns></returns>
         public virtual IEnumerable<FahrpultLib.ZFtdID> GetAdditionalIDs()

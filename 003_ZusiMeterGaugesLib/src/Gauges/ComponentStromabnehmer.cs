@@ -25,7 +25,7 @@ namespace ZusiMeterGaugesLib.Gauges
         /// Set on button down and cleared on button up, so holding the button toggles at most once.
         /// </summary>
         private bool _lmbDown;
-        private int _curValue;
+        private int _shownPantograph;
 
 #region Template
         static ComponentStromabnehmer()
@@ -42,7 +42,7 @@ namespace ZusiMeterGaugesLib.Gauges
         {
             MouseLeftButtonDown += ComponentStromabnehmer_MouseLeftButtonDown;
             MouseLeftButtonUp += (s, e) => { _lmbDown = false; };
-            // Starts on the front pantograph, which matches _curValue 0 and MiddleFrameLit false.
+            // Starts on the front pantograph, which matches _shownPantograph 0 and MiddleFrameLit false.
             DataContext = _additionalIDs[ZFtdID.Stromabnehmer_Vorn];
         }
 #endregion
@@ -93,10 +93,10 @@ namespace ZusiMeterGaugesLib.Gauges
                 _lmbDown = true;
                 // Alternates between 0 and 1: 0 becomes 1, and 1 becomes 0 because (1 + 1) & 1 is
                 // 0.
-                _curValue = (_curValue + 1) & 0x1;
-                DataContext = _additionalIDs[_additionalIDs.Keys.ElementAt(_curValue)];
+                _shownPantograph = (_shownPantograph + 1) & 0x1;
+                DataContext = _additionalIDs[_additionalIDs.Keys.ElementAt(_shownPantograph)];
                 // Lit exactly while the second key, the rear pantograph, is displayed.
-                MiddleFrameLit = _curValue == 1;
+                MiddleFrameLit = _shownPantograph == 1;
             }
         }
     }

@@ -117,8 +117,7 @@ namespace ZusiMeterGaugesLib.Gauges
 
         private static void OnDisplayChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var display = d as DigitalDisplay;
-            display.UpdateDisplay();
+            (d as DigitalDisplay).UpdateDisplay();
         }
 
         private void UpdateDisplay()
@@ -129,8 +128,7 @@ namespace ZusiMeterGaugesLib.Gauges
                 {
                     // The "N" format uses the current culture's separators. In en-US, 1234.5 with
                     // two decimals gives "1,234.50".
-                    var s = string.Format("N{0}", NumDecimals);
-                    Display = Value.ToString(s);
+                    Display = Value.ToString(string.Format("N{0}", NumDecimals));
                 }
                 else
                 {

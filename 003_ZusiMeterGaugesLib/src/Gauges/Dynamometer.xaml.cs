@@ -23,7 +23,7 @@ namespace ZusiMeterGaugesLib.Gauges
         /// </summary>
         protected override void UpdateDevice(uint value)
         {
-            ZFtdID id = 0;
+            ZFtdID id = ZFtdID.Unknown;
             device.ClearOverflow();
             device.BeginUpdate();
 

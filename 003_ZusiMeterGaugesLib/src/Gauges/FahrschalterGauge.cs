@@ -210,7 +210,7 @@ namespace ZusiMeterGaugesLib.Gauges
             // Neutral and the setting states keep 0, which puts the needle at its start position.
             // The result is then offset by 4.5 on a track ActualWidth - 27 wide: with a width of
             // 227, positions run from 4.5 to 204.5.
-            double lvTmp = 0;
+            double fraction = 0;
 
             if (State == DriveLeverState.EmergencyBrake ||
                 State == DriveLeverState.Brake)
@@ -218,23 +218,23 @@ namespace ZusiMeterGaugesLib.Gauges
                 // Brake notches are scaled against Neutral - 1. With Neutral 8, a value of 3.5
                 // gives 0.5.
                 double range = Neutral - 1;
-                lvTmp = value / range;
+                fraction = value / range;
             }
             else if (State == DriveLeverState.Drive)
             {
                 // Drive counts from the notch above neutral. With Neutral 8 and Maximum 14 the
                 // range starts at 9, so value 9 gives 0, 11.5 gives 0.5 and 14 gives 1.
-                double range = Neutral + 1;
-                lvTmp = (value - range) / (Maximum - range);
+                double firstDriveNotch = Neutral + 1;
+                fraction = (value - firstDriveNotch) / (Maximum - firstDriveNotch);
             }
 
             // Calculating the value between 0 and 1: ensure it. A range of a single notch (Neutral 1
             // braking, or Neutral at Maximum - 1 driving) divides 0 by 0; that notch gives 0, as
             // the first notch of a longer range does.
-            lvTmp = double.IsNaN(lvTmp) ? 0 : Math.Max(0, Math.Min(1, lvTmp));
+            fraction = double.IsNaN(fraction) ? 0 : Math.Max(0, Math.Min(1, fraction));
 
             // Transform the value to a position
-            return (ActualWidth - 27) * lvTmp + 4.5;
+            return (ActualWidth - 27) * fraction + 4.5;
         }
 
         /// <summary>
@@ -269,7 +269,7 @@ namespace ZusiMeterGaugesLib.Gauges
             // If we are not in settings mode update the value
             if (!IsSettingsMode)
             {
-                string lvTmp = null;
+                string valueString = null;
                 // Order matters: with a fast brake, 0 must be caught as emergency brake before the
                 // below-neutral test would call it Brake. Without a fast brake, 0 counts as Brake.
                 if (HasFastBrake && newValue == 0)
@@ -285,14 +285,14 @@ namespace ZusiMeterGaugesLib.Gauges
                 else if (newValue == Neutral)
                 {
                     State = DriveLeverState.Neutral;
-                    lvTmp = "N";
+                    valueString = "N";
                 }
                 else
                 {
                     State = DriveLeverState.Drive;
                 }
                 // Clears any setting text left over from settings mode.
-                ValueString = lvTmp;
+                ValueString = valueString;
             }
 
             // Call base

@@ -66,7 +66,7 @@ namespace ZusiMeterGaugesLib.Gauges
 
         protected override void UpdateDevice(uint value)
         {
-            ZFtdID id = 0;
+            ZFtdID id = ZFtdID.Unknown;
             device.ClearOverflow();
             device.BeginUpdate();
 

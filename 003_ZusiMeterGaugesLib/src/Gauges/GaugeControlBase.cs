@@ -25,18 +25,18 @@ namespace ZusiMeterGaugesLib.Gauges
             (d as GaugeControlBase).HasVariants = (uint)e.NewValue != 0;
         }));
 
-        public static readonly DependencyProperty HasSteuerwagenButtonProperty = DependencyProperty.Register("HasSteuerwagenButton", typeof(bool), typeof(GaugeControlBase), new PropertyMetadata((object)true));
+        public static readonly DependencyProperty HasSteuerwagenButtonProperty = DependencyProperty.Register("HasSteuerwagenButton", typeof(bool), typeof(GaugeControlBase), new PropertyMetadata(true));
 
         /// <summary>
         /// Read-only for callers and set only through this key, so it cannot drift from
         /// CountVariants.
         /// </summary>
-        private static readonly DependencyPropertyKey _keyHasVariants = DependencyProperty.RegisterReadOnly("HasVariants", typeof(bool), typeof(GaugeControlBase), new PropertyMetadata((object)false));
+        private static readonly DependencyPropertyKey _keyHasVariants = DependencyProperty.RegisterReadOnly("HasVariants", typeof(bool), typeof(GaugeControlBase), new PropertyMetadata(false));
         public static readonly DependencyProperty HasVariantsProperty = _keyHasVariants.DependencyProperty;
 
-        public static readonly DependencyProperty IsSteuerwagenProperty = DependencyProperty.Register("IsSteuerwagen", typeof(bool), typeof(GaugeControlBase), new PropertyMetadata((object)false, OnIsSteuerwagenChanged));
+        public static readonly DependencyProperty IsSteuerwagenProperty = DependencyProperty.Register("IsSteuerwagen", typeof(bool), typeof(GaugeControlBase), new PropertyMetadata(false, OnIsSteuerwagenChanged));
 
-        public static readonly DependencyProperty SelectedVariantProperty = DependencyProperty.Register("SelectedVariant", typeof(uint), typeof(GaugeControlBase), new PropertyMetadata((object)0u, OnSelectedVariantChanged));
+        public static readonly DependencyProperty SelectedVariantProperty = DependencyProperty.Register("SelectedVariant", typeof(uint), typeof(GaugeControlBase), new PropertyMetadata(0u, OnSelectedVariantChanged));
         #endregion
 
         /// <summary>
@@ -146,8 +146,7 @@ namespace ZusiMeterGaugesLib.Gauges
         {
             if (Device != null)
             {
-                var attrs = Device.GetType().GetCustomAttributes(typeof(DisplayNameAttribute), true).FirstOrDefault();
-                var da = attrs as DisplayNameAttribute;
+                var da = Device.GetType().GetCustomAttributes(typeof(DisplayNameAttribute), true).FirstOrDefault() as DisplayNameAttribute;
                 if (da != null)
                 {
                     return da.DisplayName;

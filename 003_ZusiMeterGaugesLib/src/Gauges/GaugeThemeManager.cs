@@ -66,11 +66,11 @@ namespace ZusiMeterGaugesLib.Gauges
             DefaultThemeProperty = DependencyProperty.RegisterAttached("DefaultTheme", typeof(GaugeTheme), typeof(GaugeThemeManager), new PropertyMetadata(GaugeTheme.Unset, OnDefaultThemeChanged));
             ThemeProperty = DependencyProperty.RegisterAttached("Theme", typeof(GaugeTheme), typeof(GaugeThemeManager), new PropertyMetadata(GaugeTheme.Unset, OnThemeChanged));
             var app = Application.Current;
-            foreach (var key1 in _themeKeys)
+            foreach (var themeKey in _themeKeys)
             {
-                foreach (var key2 in _subThemeKeys)
+                foreach (var subThemeKey in _subThemeKeys)
                 {
-                    var key = $"{_keyBase}{key1}.{key2}";
+                    var key = $"{_keyBase}{themeKey}.{subThemeKey}";
                     _brushes[key] = app.FindResource(key) as Brush;
                 }
             }
@@ -79,7 +79,7 @@ namespace ZusiMeterGaugesLib.Gauges
         /// <summary>
         /// Targets that are not Controls are ignored.
         /// </summary>
-        public static void ApplyTheme_(Control control, GaugeTheme theme)
+        public static void ApplyTheme(Control control, GaugeTheme theme)
         {
             if (control != null)
             {
@@ -109,13 +109,13 @@ namespace ZusiMeterGaugesLib.Gauges
             // ignored. Theme itself is not rewritten.
             if (GetTheme(d) == GaugeTheme.Unset || GetTheme(d) == (GaugeTheme)e.OldValue)
             {
-                ApplyTheme_(d as Control, (GaugeTheme)e.NewValue);
+                ApplyTheme(d as Control, (GaugeTheme)e.NewValue);
             }
         }
 
         private static void OnThemeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ApplyTheme_(d as Control, (GaugeTheme)e.NewValue);
+            ApplyTheme(d as Control, (GaugeTheme)e.NewValue);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace ZusiMeterGaugesLib.Gauges
         /// <param name="value">Der Wert, der in diesem Gauge angezeigt werden soll.</param>
         protected override void UpdateDevice(uint value)
         {
-            ZFtdID newFtdId = default(ZFtdID);
+            ZFtdID newFtdId = ZFtdID.Unknown;
             device.ClearOverflow();
             device.BeginUpdate();
             try
@@ -47,8 +47,8 @@ namespace ZusiMeterGaugesLib.Gauges
                         device.Unit = MeasuringUnit.Drehzahl;
                         break;
                 }
-                // A default ID gets no value update.
-                if (newFtdId != default(ZFtdID))
+                // An Unknown ID gets no value update.
+                if (newFtdId != ZFtdID.Unknown)
                 {
                     device.UpdateValue(newFtdId);
                 }

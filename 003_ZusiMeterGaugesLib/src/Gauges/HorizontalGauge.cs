@@ -19,8 +19,8 @@ namespace ZusiMeterGaugesLib.Gauges
             var pos = (value - Minimum) / (Maximum - Minimum);
             if (pos < 0 || pos > 1)
             {
-                // Overflow is only ever set here, never cleared. It is set even when _rect is
-                // null.
+                // Out-of-range values set Overflow, even without a template, and are clamped.
+                // Overflow is never cleared here.
                 Overflow = true;
             }
             pos = Math.Max(0, Math.Min(1, pos));

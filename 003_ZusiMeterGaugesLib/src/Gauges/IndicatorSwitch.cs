@@ -80,7 +80,7 @@ namespace ZusiMeterGaugesLib.Gauges
         private void LeftClick()
         {
             // Stops at 0. A value above 2 set in code still steps down from here.
-            if ((int)Indicator > 0)
+            if (Indicator > IndicatorType.Off)
             {
                 Indicator--;
             }
@@ -89,7 +89,7 @@ namespace ZusiMeterGaugesLib.Gauges
         private void RightClick()
         {
             // Stops at 2. A value above 2 set in code does not step up.
-            if ((int)Indicator < 2)
+            if (Indicator < IndicatorType.AFBTargetSpeed)
             {
                 Indicator++;
             }

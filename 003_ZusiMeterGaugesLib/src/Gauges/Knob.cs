@@ -30,7 +30,7 @@ namespace ZusiMeterGaugesLib.Gauges
         public event SelectedNotchEventHandler SelectedNotchChanged;
 
         public static readonly DependencyProperty BacklitProperty =
-            DependencyProperty.Register("Backlit", typeof(bool), typeof(Knob), new PropertyMetadata((bool)false));
+            DependencyProperty.Register("Backlit", typeof(bool), typeof(Knob), new PropertyMetadata(false));
 
         [Category("Knob")]
         public bool Backlit
@@ -40,7 +40,7 @@ namespace ZusiMeterGaugesLib.Gauges
         }
 
         public static readonly DependencyProperty CanRoundAboutProperty =
-            DependencyProperty.Register("CanRoundAbout", typeof(bool), typeof(Knob), new PropertyMetadata((bool)true));
+            DependencyProperty.Register("CanRoundAbout", typeof(bool), typeof(Knob), new PropertyMetadata(true));
 
         [Category("Knob")]
         public bool CanRoundAbout
@@ -50,7 +50,7 @@ namespace ZusiMeterGaugesLib.Gauges
         }
 
         public static readonly DependencyProperty IsInteractiveProperty =
-            DependencyProperty.Register("IsInteractive", typeof(bool), typeof(Knob), new PropertyMetadata((bool)true));
+            DependencyProperty.Register("IsInteractive", typeof(bool), typeof(Knob), new PropertyMetadata(true));
         [Category("Knob")]
         public bool IsInteractive
         {
@@ -59,7 +59,7 @@ namespace ZusiMeterGaugesLib.Gauges
         }
 
         public static readonly DependencyProperty KnobSizeProperty =
-            DependencyProperty.Register("KnobSize", typeof(double), typeof(Knob), new PropertyMetadata((double)40.0));
+            DependencyProperty.Register("KnobSize", typeof(double), typeof(Knob), new PropertyMetadata(40.0));
 
         [Category("Knob")]
         public double KnobSize
@@ -80,7 +80,7 @@ namespace ZusiMeterGaugesLib.Gauges
 
         public static readonly DependencyProperty LitNotchesProperty =
             DependencyProperty.Register("LitNotches", typeof(ObservableCollection<uint>), typeof(Knob),
-                new FrameworkPropertyMetadata((PropertyChangedCallback)null, FrameworkPropertyMetadataOptions.AffectsRender));
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
 
         /// <summary>
         /// _Collection_ der Drehmarkierungen, die angezeigt werden sollen.
@@ -94,7 +94,7 @@ namespace ZusiMeterGaugesLib.Gauges
 
         public static readonly DependencyProperty LockedLabelBrushProperty =
             DependencyProperty.Register("LockedLabelBrush", typeof(Brush), typeof(Knob),
-                 new FrameworkPropertyMetadata((PropertyChangedCallback)null, FrameworkPropertyMetadataOptions.AffectsRender));
+                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
 
         public Brush LockedLabelBrush
         {
@@ -104,7 +104,7 @@ namespace ZusiMeterGaugesLib.Gauges
 
         public static readonly DependencyProperty LockedNotchesProperty =
             DependencyProperty.Register("LockedNotches", typeof(ObservableCollection<uint>), typeof(Knob),
-                new FrameworkPropertyMetadata((PropertyChangedCallback)null, FrameworkPropertyMetadataOptions.AffectsRender, OnLockedNotchesChanged));
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, OnLockedNotchesChanged));
 
         /// <summary>
         /// Die _Menge_ der Marker, die "locked" werden sollen.
@@ -117,7 +117,7 @@ namespace ZusiMeterGaugesLib.Gauges
         }
 
         public static readonly DependencyProperty NotchPosProperty =
-            DependencyProperty.Register("NotchPos", typeof(double), typeof(Knob), new PropertyMetadata((object)0.0));
+            DependencyProperty.Register("NotchPos", typeof(double), typeof(Knob), new PropertyMetadata(0.0));
 
         [Browsable(false)]
         public double NotchPos
@@ -128,7 +128,7 @@ namespace ZusiMeterGaugesLib.Gauges
 
         public static readonly DependencyProperty NotchesProperty =
             DependencyProperty.Register("Notches", typeof(ObservableCollection<double>), typeof(Knob),
-                new FrameworkPropertyMetadata((PropertyChangedCallback)null, FrameworkPropertyMetadataOptions.AffectsRender));
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
 
         /// <summary>
         /// Menge der Winkelpositionen
@@ -142,7 +142,7 @@ namespace ZusiMeterGaugesLib.Gauges
 
         public static readonly DependencyProperty SelectedLabelBrushProperty =
              DependencyProperty.Register("SelectedLabelBrush", typeof(Brush), typeof(Knob),
-               new FrameworkPropertyMetadata((PropertyChangedCallback)null, FrameworkPropertyMetadataOptions.AffectsRender));
+               new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
 
         public Brush SelectedLabelBrush
         {
@@ -285,10 +285,6 @@ namespace ZusiMeterGaugesLib.Gauges
                 double mx = (this.ActualWidth * 0.5);
                 double my = (this.ActualHeight * 0.5);
 
-                // Mittelpunkt der Knob-Drehung (:= Mittelpunkt des Labelkreises)
-                double sx = mx;
-                double sy = my;
-
                 // Radius des Knob-Colliders
                 double r = mx - 14;
                 for (int i = 0; i < Notches.Count; i++)
@@ -301,7 +297,7 @@ namespace ZusiMeterGaugesLib.Gauges
                     double sin = Math.Sin(angleInRad);
 
                     // entweder locked oder selektiert
-                    Brush? brush = null;
+                    Brush brush = null;
                     if (i == (int)(SelectedNotch % Notches.Count))
                         brush = SelectedLabelBrush;
                     if (LockedNotches.Contains((uint)i))
@@ -310,25 +306,25 @@ namespace ZusiMeterGaugesLib.Gauges
                         brush = Foreground;
 
                     // Lokalisierung des MittelPunkts der Colliders (genauer: des Colliders nicht des Labels)
-                    double x = sx + cos * r;
-                    double y = sy + sin * r;
+                    double x = mx + cos * r;
+                    double y = my + sin * r;
 
                     // Einstellung des Labels
                     FormattedText txt = new FormattedText(Labels[i], CultureInfo.CurrentCulture, FlowDirection.LeftToRight, tf, this.FontSize, brush);
 
                     // Horizontaler Versatz des Labels abhängig von der Richtung
-                    double arro = txt.Width * 0.5;
+                    double halfWidth = txt.Width * 0.5;
                     // Pushes the label outward horizontally. At 90 degrees (cos 1) its left edge
                     // sits on the anchor, at 270 its right edge does, and at the top or bottom it
                     // is centred.
-                    double ao = arro * cos;
+                    double shiftX = halfWidth * cos;
 
                     // Korrigierung der Lage um das Label zu zentrieren.
-                    double ass = 3.0 * sin;
+                    double shiftY = 3.0 * sin;
 
                     // The 3 * sin term moves labels up to 3 pixels further out vertically: down at
                     // the bottom, up at the top.
-                    dc.DrawText(txt, new Point(x - arro + ao, y - txt.Height * 0.5 + ass));
+                    dc.DrawText(txt, new Point(x - halfWidth + shiftX, y - txt.Height * 0.5 + shiftY));
                 }
             }
         }

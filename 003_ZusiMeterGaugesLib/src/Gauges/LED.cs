@@ -31,7 +31,7 @@ namespace ZusiMeterGaugesLib.Gauges
         /// Off by default, and unlike Color it carries no render flag.
         /// </summary>
         public static readonly DependencyProperty StatusProperty =
-            DependencyProperty.Register("Status", typeof(bool), typeof(LED), new PropertyMetadata((bool)false));
+            DependencyProperty.Register("Status", typeof(bool), typeof(LED), new PropertyMetadata(false));
 
         [Category("LED")]
         public bool Status

@@ -23,8 +23,8 @@ namespace ZusiMeterGaugesLib.Gauges
         /// Index, always 0 or 1, of the alternative reading currently shown.
         /// </summary>
         uint _curIndex;
-        protected PlusMinusKnob? _plusMinusKnob;
-        protected Rectangle? _rect;
+        protected PlusMinusKnob _plusMinusKnob;
+        protected Rectangle _rect;
 
         [Category("Instrument")]
         public ObservableCollection<ZFtdID> AltIDs
@@ -45,7 +45,7 @@ namespace ZusiMeterGaugesLib.Gauges
 
 
         public static readonly DependencyProperty HasUpDownProperty =
-            DependencyProperty.Register("HasUpDown", typeof(bool), typeof(LinearGaugeBase), new PropertyMetadata((bool)false));
+            DependencyProperty.Register("HasUpDown", typeof(bool), typeof(LinearGaugeBase), new PropertyMetadata(false));
 
         public LinearGaugeBase()
         {

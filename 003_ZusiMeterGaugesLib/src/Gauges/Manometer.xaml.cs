@@ -19,7 +19,7 @@ namespace ZusiMeterGaugesLib.Gauges
         /// </summary>
         protected override void UpdateDevice(uint value)
         {
-            // INVALID stays set when no case matches, and that skips the reading below.
+            // Unknown stays set when no case matches, and that skips the reading below.
             ZFtdID ftd = ZFtdID.Unknown;
 
             // Runs on every call, even when no case matches.

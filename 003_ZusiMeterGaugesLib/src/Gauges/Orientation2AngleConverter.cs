@@ -14,12 +14,12 @@ namespace ZusiMeterGaugesLib.Gauges
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return (int)(Orientation)value == 0 ? 0d : -90d;
+            return (Orientation)value == Orientation.Horizontal ? 0d : -90d;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return (Orientation)((double)value == 0 ? 0 : 1);
+            return (double)value == 0 ? Orientation.Horizontal : Orientation.Vertical;
         }
     }
 }

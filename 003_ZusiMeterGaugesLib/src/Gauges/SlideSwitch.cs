@@ -17,9 +17,6 @@ namespace ZusiMeterGaugesLib.Gauges
 {
     public class SlideSwitch : Control
     {
-        /// <summary>
-        /// Metadata default is null; each instance gets its own collection in the constructor.
-        /// </summary>
         public static readonly DependencyProperty LabelPlacementProperty = DependencyProperty.Register("LabelPlacement", typeof(LabelPlacement), typeof(SlideSwitch),
             new FrameworkPropertyMetadata(LabelPlacement.Top, FrameworkPropertyMetadataOptions.AffectsRender));
 

@@ -122,7 +122,7 @@ namespace ZusiMeterGaugesLib.Gauges
         /// </summary>
         protected void OnDirty() => Dirty?.Invoke(this, EventArgs.Empty);
 
-        #region Supplementary code
+        #region Methods
 
         /// <summary>
         /// Notch 0 means a kilometre counter is fitted and every other notch means none. Only the

@@ -19,7 +19,7 @@ namespace ZusiMeterGaugesLib.Gauges
         /// </summary>
         protected override void UpdateDevice(UInt32 value)
         {
-            var id = default(ZFtdID);
+            var id = ZFtdID.Unknown;
             device.ClearOverflow();
             device.BeginUpdate();
             try

@@ -48,7 +48,7 @@ namespace ZusiMeterGaugesLib.Gauges {
 			// ignored, and the direction stays as first set.
 			if(this._timer == null) {
 				this._timer = new DispatcherTimer {
-					Interval = new TimeSpan((long)_interval.MillisecondsToTicks())
+					Interval = new TimeSpan(_interval.MillisecondsToTicks())
 				};
 				this._timer.Tick += this.Timer_Tick;
 				this._upwards = false;
@@ -65,7 +65,7 @@ namespace ZusiMeterGaugesLib.Gauges {
 		private void UpDown_MouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
 			if(this._timer == null) {
 				this._timer = new DispatcherTimer {
-					Interval = new TimeSpan((long)_interval.MillisecondsToTicks())
+					Interval = new TimeSpan(_interval.MillisecondsToTicks())
 				};
 				this._timer.Tick += this.Timer_Tick;
 				this._upwards = true;

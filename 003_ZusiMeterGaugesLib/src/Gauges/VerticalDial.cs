@@ -43,19 +43,19 @@ namespace ZusiMeterGaugesLib.Gauges
 
             public void Render()
             {
-                double a, b;
+                double fraction, spacing;
                 double x1, x2, x3;
                 double y1, y2, y3;
-                double max;
+                double endY;
                 // The tick range is inset 13 px at top and bottom. The axis line below reaches one
                 // pixel further at each end.
-                var stdTrans = 13;
+                var inset = 13;
                 double realHeight;
 
                 x1 = _dial.ActualWidth - 1;
                 x2 = x1 - _dial.TickLength;
-                y1 = stdTrans;
-                y2 = _dial.ActualHeight - stdTrans;
+                y1 = inset;
+                y2 = _dial.ActualHeight - inset;
                 realHeight = y2 - y1;
 
                 var mainPen = new Pen(_dial.Foreground, _dial.StrokeThickness);
@@ -69,16 +69,16 @@ namespace ZusiMeterGaugesLib.Gauges
                     // Step in pixels is realHeight * frequency / range. Example: 200 px, range
                     // 0..100, frequency 5 gives a 10 px step. Sub-ticks start one step below the
                     // top and stop before the bottom. A zero or negative step draws none.
-                    a = _dial.SmallTickFrequency / (_dial.Maximum - _dial.Minimum);
-                    b = realHeight * a;
+                    fraction = _dial.SmallTickFrequency / (_dial.Maximum - _dial.Minimum);
+                    spacing = realHeight * fraction;
                     x3 = x1 - _dial.SmallTickLength;
 
-                    y3 = y1 + b;
+                    y3 = y1 + spacing;
 
-                    while (b > 0 && y3 < y2)
+                    while (spacing > 0 && y3 < y2)
                     {
                         _dc.DrawLine(subPen, new Point(x1, y3), new Point(x3, y3));
-                        y3 += b;
+                        y3 += spacing;
                     }
                 }
 
@@ -91,41 +91,41 @@ namespace ZusiMeterGaugesLib.Gauges
                                    _dial.Foreground);
                 // The width of "888" is the label column width, so labels are right-aligned to it
                 // at InscriptionOffset.
-                var m = ft.Width;
+                var labelWidth = ft.Width;
 
                 // Labels count down from Maximum / Scale in steps of TickFrequency / Scale,
                 // because drawing runs top to bottom.
-                var k = _dial.TickFrequency / _dial.Scale;
+                var labelStep = _dial.TickFrequency / _dial.Scale;
 
                 // We need to calculate the maximum value.
-                var v = _dial.Maximum / _dial.Scale;
-                var j = 0;
+                var labelValue = _dial.Maximum / _dial.Scale;
+                var tickIndex = 0;
 
-                a = _dial.TickFrequency / (_dial.Maximum - _dial.Minimum);
-                b = realHeight * a;
+                fraction = _dial.TickFrequency / (_dial.Maximum - _dial.Minimum);
+                spacing = realHeight * fraction;
 
                 // A zero or negative step would make the loop below never end.
-                if (b <= 0)
+                if (spacing <= 0)
                     return;
 
                 // Half a step of slack lets the bottom tick be drawn despite floating-point drift.
-                max = y2 + (b * 0.5);
+                endY = y2 + (spacing * 0.5);
 
                 y3 = y1;
 
                 // Draw main ticks.
-                while (y3 < max)
+                while (y3 < endY)
                 {
                     _dc.DrawLine(mainPen, new Point(x1, y3), new Point(x2, y3));
 
                     // Draw tick label.
-                    if (_dial.LabelingFrequency > 0 && (j % _dial.LabelingFrequency) == 0)
+                    if (_dial.LabelingFrequency > 0 && (tickIndex % _dial.LabelingFrequency) == 0)
                     {
                         // Steps below 1 get one decimal place, while zero and whole steps print
                         // plainly.
-                        if (v == 0 || k >= 1)
+                        if (labelValue == 0 || labelStep >= 1)
                         {
-                            ft = new FormattedText(v.ToString(),
+                            ft = new FormattedText(labelValue.ToString(),
                                            CultureInfo.CurrentCulture,
                                            FlowDirection.LeftToRight,
                                            _typeface,
@@ -134,7 +134,7 @@ namespace ZusiMeterGaugesLib.Gauges
                         }
                         else
                         {
-                            ft = new FormattedText(v.ToString("N1"),
+                            ft = new FormattedText(labelValue.ToString("N1"),
                                            CultureInfo.CurrentCulture,
                                            FlowDirection.LeftToRight,
                                            _typeface,
@@ -142,12 +142,12 @@ namespace ZusiMeterGaugesLib.Gauges
                                            _dial.Foreground);
                         }
 
-                        _dc.DrawText(ft, new Point(_dial.InscriptionOffset + m - ft.Width, y3 - ft.Height * 0.5));
+                        _dc.DrawText(ft, new Point(_dial.InscriptionOffset + labelWidth - ft.Width, y3 - ft.Height * 0.5));
                     }
 
-                    v -= k;
-                    j++;
-                    y3 += b;
+                    labelValue -= labelStep;
+                    tickIndex++;
+                    y3 += spacing;
                 }
 
                 // The end lines are 2 px longer than the main ticks.
