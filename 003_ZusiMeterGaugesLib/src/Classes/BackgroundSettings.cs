@@ -27,7 +27,7 @@ namespace ZusiMeterGaugesLib.Classes
                 if (!AreEqual(setting, DefaultDialBackground))
                 {
                     DefaultDialBackground = setting;
-                    result |= 0x01;
+                    result |= (int)DefaultSettingTypeOptions.Dial;
                 }
             }
             if ((options & DefaultSettingTypeOptions.Text) != 0)
@@ -36,7 +36,7 @@ namespace ZusiMeterGaugesLib.Classes
                 if (!AreEqual(setting, DefaultTextBackground))
                 {
                     DefaultTextBackground = setting;
-                    result |= 0x02;
+                    result |= (int)DefaultSettingTypeOptions.Text;
                 }
             }
             return result;

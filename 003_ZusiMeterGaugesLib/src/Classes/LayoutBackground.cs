@@ -95,7 +95,7 @@ namespace ZusiMeterGaugesLib.Classes
         }
 
         /// <summary>
-        /// background filename (mode == Texture)
+        /// background filename (mode == UserImage)
         /// </summary>
         public string Filename
         {

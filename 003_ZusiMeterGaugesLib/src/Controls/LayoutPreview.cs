@@ -33,7 +33,7 @@ namespace ZusiMeterGaugesLib.Controls
             typeof(LayoutPreview),
             new PropertyMetadata(null));
 
-        // allow edit mode?
+        // preview mode: gauges are enabled only when true
         public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register(
             "IsReadOnly",
             typeof(bool),

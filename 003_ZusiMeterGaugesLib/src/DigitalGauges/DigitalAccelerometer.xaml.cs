@@ -6,7 +6,7 @@ using ZusiMeterGaugesLib.Gauges;
 namespace ZusiMeterGaugesLib.DigitalGauges
 {
     /// <summary>
-    /// Interaktionslogik für AccelerometerGauge.xaml
+    /// Interaktionslogik für DigitalAccelerometer.xaml
     /// </summary>
     public partial class DigitalAccelerometer : DigitalGaugeControlBase
     {
@@ -17,13 +17,12 @@ namespace ZusiMeterGaugesLib.DigitalGauges
 
         protected override void UpdateDevice(uint value)
         {
-            ZFtdID ftdid = 0;
+            ZFtdID ftdid = ZFtdID.Unknown;
             // Bit 0 carries a boolean; shifting drops it, so for example 7 becomes 3.
             value >>= 1;    //remove binary coded boolean
             // The index is clamped to 5, so GetAdditionalIDs must yield at least six IDs or
             // ElementAt throws.
-            uint intValue = Math.Min(value, 5);
-            device.FtdID = ftdid = device.GetAdditionalIDs().ElementAt((int)intValue);
+            device.FtdID = ftdid = device.GetAdditionalIDs().ElementAt((int)Math.Min(value, 5u));
 
             // The switch uses the unclamped value. Values above 5 select the last ID but keep the
             // previous name and unit.
@@ -56,7 +55,7 @@ namespace ZusiMeterGaugesLib.DigitalGauges
             }
 
             // An ID of 0 means no measurement is assigned, so no update is requested.
-            if (ftdid != 0)
+            if (ftdid != ZFtdID.Unknown)
             {
                 device.UpdateValue(ftdid);
             }

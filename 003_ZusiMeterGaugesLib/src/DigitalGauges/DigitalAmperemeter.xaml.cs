@@ -6,7 +6,7 @@ using ZusiMeterGaugesLib.Gauges;
 namespace ZusiMeterGaugesLib.DigitalGauges
 {
     /// <summary>
-    /// Interaktionslogik für AmperemeterGauge.xaml
+    /// Interaktionslogik für DigitalAmperemeter.xaml
     /// </summary>
     public partial class DigitalAmperemeter : DigitalGaugeControlBase
     {
@@ -17,12 +17,11 @@ namespace ZusiMeterGaugesLib.DigitalGauges
 
         protected override void UpdateDevice(uint value)
         {
-            ZFtdID ftdid = 0;
+            ZFtdID ftdid = ZFtdID.Unknown;
             // The clamp and ID index use the raw value, bit 0 included, so at least four IDs are
             // needed. The name below uses value >> 1; for example, 3 gives ID index 3 and
             // "Motorstrom".
-            uint intValue = Math.Min(value, 3);
-            device.FtdID = ftdid = device.GetAdditionalIDs().ElementAt((int)intValue);
+            device.FtdID = ftdid = device.GetAdditionalIDs().ElementAt((int)Math.Min(value, 3u));
 
             // Values of 4 and above match no case and keep the previous name.
             switch (value >> 1) //remove binary coded boolean
@@ -35,7 +34,7 @@ namespace ZusiMeterGaugesLib.DigitalGauges
                     break;
             }
 
-            if (ftdid != 0)
+            if (ftdid != ZFtdID.Unknown)
             {
                 device.UpdateValue(ftdid);
             }

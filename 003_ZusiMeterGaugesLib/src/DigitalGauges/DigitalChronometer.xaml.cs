@@ -4,7 +4,7 @@ using static ZusiMeterGaugesLib.Gauges.WatchDisplayType;
 namespace ZusiMeterGaugesLib.DigitalGauges
 {
     /// <summary>
-    /// Interaktionslogik für Chronometer.xaml
+    /// Interaktionslogik für DigitalChronometer.xaml
     /// </summary>
     public partial class DigitalChronometer : DigitalGaugeControlBase
     {

@@ -6,7 +6,7 @@ using ZusiMeterGaugesLib.Gauges;
 namespace ZusiMeterGaugesLib.DigitalGauges
 {
     /// <summary>
-    /// Interaktionslogik für DynamometerGauge.xaml
+    /// Interaktionslogik für DigitalDynamometer.xaml
     /// </summary>
     public partial class DigitalDynamometer : DigitalGaugeControlBase
     {
@@ -17,11 +17,10 @@ namespace ZusiMeterGaugesLib.DigitalGauges
 
         protected override void UpdateDevice(uint selectedNotch)
         {
-            ZFtdID ftdid = 0;
+            ZFtdID ftdid = ZFtdID.Unknown;
             // The raw notch, bit 0 included, indexes the IDs, so at least nine are needed. The
             // name uses notch >> 1: 8 and 9 both map to index 8 and case 4.
-            uint intValue = Math.Min(selectedNotch, 8); //auf Maximalwert beschränken
-            device.FtdID = ftdid = device.GetAdditionalIDs().ElementAt((int)intValue);
+            device.FtdID = ftdid = device.GetAdditionalIDs().ElementAt((int)Math.Min(selectedNotch, 8u)); //auf Maximalwert beschränken
 
             // Notches of 10 and above match no case and keep the previous name.
             switch (selectedNotch >> 1) //remove binary coded boolean
@@ -44,7 +43,7 @@ namespace ZusiMeterGaugesLib.DigitalGauges
             }
 
             // An ID of 0 means no measurement is assigned, so no update is requested.
-            if (ftdid != 0)
+            if (ftdid != ZFtdID.Unknown)
             {
                 device.UpdateValue(ftdid);
             }

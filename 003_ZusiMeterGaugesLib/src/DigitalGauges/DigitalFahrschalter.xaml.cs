@@ -8,7 +8,7 @@ using ZusiMeterGaugesLib.Gauges;
 namespace ZusiMeterGaugesLib.DigitalGauges
 {
     /// <summary>
-    /// Interaktionslogik für FahrschalterGauge.xaml
+    /// Interaktionslogik für DigitalFahrschalter.xaml
     /// </summary>
     public partial class DigitalFahrschalter : DigitalGaugeControlBase
     {

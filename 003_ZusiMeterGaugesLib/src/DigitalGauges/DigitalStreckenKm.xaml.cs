@@ -7,7 +7,6 @@ namespace ZusiMeterGaugesLib.DigitalGauges
     /// <summary>
     /// Interaktionslogik für DigitalStreckenKm.xaml
     /// </summary>
-    // ReSharper disable once RedundantExtendsListEntry
     [SuppressMessage("Style", "IDE1006:Benennungsstile", Justification = "Referenzierte XAML-Komponenten")]
     public partial class DigitalStreckenKm
     {

@@ -135,9 +135,7 @@ namespace ZusiMeterGaugesLib.Editors
 
                 // ShowDialog returns bool?, and only true applies anything. Cancel leaves the
                 // instance untouched.
-                var r = dlg.ShowDialog();
-
-                if (r == true)
+                if (dlg.ShowDialog() == true)
                 {
                     // In text mode only the colour changes and BackgroundMode stays Text.
                     if (dlg.IsTextMode)
@@ -179,17 +177,16 @@ namespace ZusiMeterGaugesLib.Editors
                         if (dlg.DefaultSettingOptionsText)
                             options |= DefaultSettingTypeOptions.Text;
 
-                        var returnValue = BackgroundSettings.SetSettings(options,
-                                                                         _instance.BackgroundMode,
-                                                                         dlg.UseTexture ? dlg.Filename : null,
-                                                                         dlg.UseTexture ? default(Color?) : dlg.Color);
+                        var changedDefaults = BackgroundSettings.SetSettings(options,
+                                                                             _instance.BackgroundMode,
+                                                                             dlg.UseTexture ? dlg.Filename : null,
+                                                                             dlg.UseTexture ? default(Color?) : dlg.Color);
 
-                        // Bit 0x01 of the result means the dial defaults changed and bit 0x02
-                        // means the text defaults changed. Each raises its own event.
-                        if ((returnValue & 0x01) != 0)
+                        // Each default that changed raises its own event.
+                        if ((changedDefaults & (int)DefaultSettingTypeOptions.Dial) != 0)
                             RaiseEvent(new RoutedEventArgs(DefaultDialBackgroundSettingsChangedEvent));
 
-                        if ((returnValue & 0x02) != 0)
+                        if ((changedDefaults & (int)DefaultSettingTypeOptions.Text) != 0)
                             RaiseEvent(new RoutedEventArgs(DefaultTextBackgroundSettingsChangedEvent));
                     }
                 }

@@ -10,10 +10,10 @@ namespace ZusiMeterGaugesLib.Extensions
             return ticks / 10000;
         }
 
-        public static int MillisecondsToTicks(this int millseconds)
+        public static int MillisecondsToTicks(this int milliseconds)
         {
             // Inputs above 214,748 ms exceed the int range.
-            return millseconds * 10000;
+            return milliseconds * 10000;
         }
     }
 }

@@ -29,15 +29,15 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
         {
             // The lamp's id is read from "id", separately from the "FtdID" attribute that the base
             // constructor reads into _ftdId.
-            _id = x.GetAttrEnum<ZFtdID>("id", (ZFtdID)0);
+            _id = x.GetAttrEnum<ZFtdID>("id", ZFtdID.Unknown);
             _caption = x.GetAttrValue("caption", "");
             // This stored caption is replaced by its two-word form. Since Content is what gets
             // saved, the file holds the two-word form after the next save.
             if (_caption == "Federspeicherbremse")
                 _caption = "Federspeicher bremse";
             _color = x.GetAttrEnum<ControlLampColor>("color", ControlLampColor.White);
-            _statusmelder = x.GetAttrEnum<ZFtdID>("statusmelder", (ZFtdID)0);
-            _steuerwagenId = x.GetAttrEnum<ZFtdID>("steuerwagenid", (ZFtdID)0);
+            _statusmelder = x.GetAttrEnum<ZFtdID>("statusmelder", ZFtdID.Unknown);
+            _steuerwagenId = x.GetAttrEnum<ZFtdID>("steuerwagenid", ZFtdID.Unknown);
         }
 
         public override void ApplyTemplate(object obj)
@@ -49,8 +49,8 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
                 control.Content = _caption;
                 control.Color = _color;
                 // Zero ids mean "not stored", so the control keeps its own default for them.
-                control.SetPropertyValueIf("StatusMelderFtdID", _statusmelder, (int)_statusmelder != 0);
-                control.SetPropertyValueIf("SteuerwagenID", _steuerwagenId, (int)_steuerwagenId != 0);
+                control.SetPropertyValueIf("StatusMelderFtdID", _statusmelder, _statusmelder != ZFtdID.Unknown);
+                control.SetPropertyValueIf("SteuerwagenID", _steuerwagenId, _steuerwagenId != ZFtdID.Unknown);
             }
         }
 
@@ -75,7 +75,7 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
         {
             // The control's own id, which the user may have changed since the template was read.
             ZFtdID id = gc.GetPropertyValue<ZFtdID>("FtdID");
-            (gc as DependencyObject).SetPropertyValueIf("FtdID", (ZFtdID)0, true);
+            (gc as DependencyObject).SetPropertyValueIf("FtdID", ZFtdID.Unknown, true);
 
             base.WriteAttributes(writer, gc);
 
@@ -86,8 +86,8 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
                 writer.WriteAttribute("caption", g.Content);
                 writer.WriteAttribute("color", g.Color);
                 // Zero ids are left out, which matches the zero default used when reading.
-                writer.WriteAttributeIf((int)g.StatusMelderFtdID != 0, "statusmelder", g.StatusMelderFtdID);
-                writer.WriteAttributeIf((int)g.SteuerwagenID != 0, "steuerwagenid", g.SteuerwagenID);
+                writer.WriteAttributeIf(g.StatusMelderFtdID != ZFtdID.Unknown, "statusmelder", g.StatusMelderFtdID);
+                writer.WriteAttributeIf(g.SteuerwagenID != ZFtdID.Unknown, "steuerwagenid", g.SteuerwagenID);
             }
         }
     }

@@ -23,16 +23,16 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             // 0 decimals and a NaN scale mark absent attributes. ApplyTemplate skips them, so the
             // control keeps its defaults.
             _numDecimals = x.GetAttrValue("NumDecimals", 0u);
-            _dialScale = (double)x.GetAttrValue("DialScale", double.NaN);
+            _dialScale = x.GetAttrValue("DialScale", double.NaN);
         }
 
         public override void ApplyTemplate(object obj)
         {
             base.ApplyTemplate(obj);
-            if (obj is Gauge sc)
+            if (obj is Gauge gauge)
             {
-                sc.SetPropertyValueIf("DialScale", _dialScale, !double.IsNaN(_dialScale));
-                sc.SetPropertyValueIf("NumDecimals", _numDecimals, _numDecimals != 0);
+                gauge.SetPropertyValueIf("DialScale", _dialScale, !double.IsNaN(_dialScale));
+                gauge.SetPropertyValueIf("NumDecimals", _numDecimals, _numDecimals != 0);
             }
         }
 

@@ -30,11 +30,11 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
         /// <summary>
         /// These names are written from the control itself.
         /// </summary>
-        private static readonly string[] _attributeNames1 = { "IsSteuerwagen", "SelectedVariant", "Indicator" };
+        private static readonly string[] _controlAttributeNames = { "IsSteuerwagen", "SelectedVariant", "Indicator" };
         /// <summary>
         /// These names are written from the IGauge found in the control's Device property.
         /// </summary>
-        private static readonly string[] _attributeNames2 = { "FtdID", "Unit", "ValueMultiplier" };
+        private static readonly string[] _gaugeAttributeNames = { "FtdID", "Unit", "ValueMultiplier" };
 
         public static readonly DependencyProperty GaugeTemplateProperty =
             DependencyProperty.RegisterAttached("GaugeTemplate", typeof(ZusiMeterGaugesLib.Interfaces.IGaugeTemplate), typeof(GaugeTemplateBase), new PropertyMetadata(null));
@@ -121,7 +121,7 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             _sizeX = (version <= 1) ? sizeX * 2 : sizeX;
             _sizeY = x.GetAttrValue("sizeY", 0);
             _typeName = x.GetAttrValue("type", string.Empty);
-            _ftdId = x.GetAttrEnum<ZFtdID>("FtdID", (ZFtdID)0);
+            _ftdId = x.GetAttrEnum<ZFtdID>("FtdID", ZFtdID.Unknown);
             _gaugeName = x.GetAttrValue("Name", string.Empty);
             _unit = x.GetAttrEnum<MeasuringUnit>("Unit", MeasuringUnit.None);
             _valueMultiplier = x.GetAttrValue("ValueMultiplier", double.NaN);
@@ -164,9 +164,9 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             }
             obj.SetPropertyValueIf("SelectedVariant", _selectedVariant, _selectedVariant != 0u);
             obj.SetPropertyValueIf("Indicator", _indicator, _indicator != IndicatorType.Off);
-            obj.SetPropertyValueIf("FtdID", _ftdId, (int)_ftdId != 0);
+            obj.SetPropertyValueIf("FtdID", _ftdId, _ftdId != ZFtdID.Unknown);
             obj.SetPropertyValueIf("GaugeName", _gaugeName, !string.IsNullOrEmpty(_gaugeName));
-            obj.SetPropertyValueIf("Unit", _unit, (int)_unit != 0);
+            obj.SetPropertyValueIf("Unit", _unit, _unit != MeasuringUnit.None);
             obj.SetPropertyValueIf("ValueMultiplier", _valueMultiplier, !double.IsNaN(_valueMultiplier));
         }
 
@@ -205,7 +205,7 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             // after WriteAttributes.
             BeginSave(writer);
             WriteAttributes(writer, gc);
-            WriteChildren_(writer);
+            WriteChildren(writer);
             writer.WriteEndElement();
         }
 
@@ -225,7 +225,7 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             writer.WriteAttributeStringIfNotEmpty("Name", _gaugeName);
             writer.WriteAttributeStringIfNotEmpty("displayGroup", _displayGroup);
             writer.WriteAttributeStringIfNotEmpty("displayName", _displayName);
-            WriteAttributes(writer, gc, _attributeNames1);
+            WriteAttributes(writer, gc, _controlAttributeNames);
             // Gauge settings are written only when Device holds an IGauge.
             PropertyInfo prop = gc.GetType().GetProperty("Device");
             if (prop != null)
@@ -237,7 +237,7 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
 
         protected virtual void WriteAttributes(XmlWriter writer, IGauge g)
         {
-            WriteAttributes(writer, g, _attributeNames2);
+            WriteAttributes(writer, g, _gaugeAttributeNames);
         }
 
         protected void WriteAttributes(XmlWriter writer, object obj, string[] propertyNames)
@@ -275,7 +275,7 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
         /// <summary>
         /// Hook for child elements, which Save writes after all attributes.
         /// </summary>
-        protected virtual void WriteChildren_(XmlWriter writer)
+        protected virtual void WriteChildren(XmlWriter writer)
         {
         }
     }

@@ -41,9 +41,9 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             }
         }
 
-        protected override void WriteChildren_(XmlWriter writer)
+        protected override void WriteChildren(XmlWriter writer)
         {
-            base.WriteChildren_(writer);
+            base.WriteChildren(writer);
             foreach (var id in _altIds)
             {
                 writer.WriteElementString("AltID", id.ToString());
@@ -59,10 +59,10 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             if (theme != GaugeTheme.Default)
             {
                 var background = g.GetPropertyValue<Brush>("Background");
-                var foregraound = g.GetPropertyValue<Brush>("Foreground");
+                var foreground = g.GetPropertyValue<Brush>("Foreground");
                 var themebackground = GaugeThemeManager.GetBackground(theme);
                 var themeforeground = GaugeThemeManager.GetForeground(theme);
-                if (themebackground.Equals(background) && themeforeground.Equals(foregraound))
+                if (themebackground.Equals(background) && themeforeground.Equals(foreground))
                 {
                     writer.WriteAttribute("Theme", theme);
                 }

@@ -31,7 +31,7 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
         /// <summary>
         /// Null or NaN marks an absent attribute, so the control keeps its default.
         /// </summary>
-        private readonly bool? _suppresFirstTickLabel;
+        private readonly bool? _suppressFirstTickLabel;
 
         public RoundGaugeTemplate(XNamespace ns, XElement x, float version)
             : base(ns, x, version)
@@ -40,16 +40,16 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             _gaugeNameFontSize = x.GetAttrValue("GaugeNameFontSize", double.NaN);
             _hasDigitalDisplay = x.GetAttrValue("HasDigitalDisplay", default(bool?));
             _hasPassepartout = x.GetAttrValue("HasPassepartout", default(bool?));
-            // NeedleFace is applied only when its numeric value is non-zero, so the member with
-            // value 0 is never set from the file.
+            // NeedleFace is applied only when it is not Simple (value 0), so Simple is never set
+            // from the file.
             _needleFace = x.GetAttrEnum<NeedleFaceType>("NeedleFace", NeedleFaceType.Simple);
             // This attribute is looked up by its name qualified with ns, while the other
             // attributes are looked up without a namespace.
             _numDecimals = x.GetAttrValue(ns + "NumDecimals", 0u);
-            _suppresFirstTickLabel = x.GetAttrValue("SuppressFirstTickLabel", default(bool?));
-            _dialEndAngle = (double)x.GetAttrValue("DialEndAngle", double.NaN);
-            _dialStartAngle = (double)x.GetAttrValue("DialStartAngle", double.NaN);
-            _dialStrokeThickness = (double)x.GetAttrValue("DialStrokeThickness", double.NaN);
+            _suppressFirstTickLabel = x.GetAttrValue("SuppressFirstTickLabel", default(bool?));
+            _dialEndAngle = x.GetAttrValue("DialEndAngle", double.NaN);
+            _dialStartAngle = x.GetAttrValue("DialStartAngle", double.NaN);
+            _dialStrokeThickness = x.GetAttrValue("DialStrokeThickness", double.NaN);
         }
 
         public override void ApplyTemplate(object obj)
@@ -59,11 +59,11 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             // applied to.
             obj.SetPropertyValueIf("ClassicStyle", _classicStyle, _classicStyle != null);
             obj.SetPropertyValueIf("GaugeNameFontSize", _gaugeNameFontSize, !double.IsNaN(_gaugeNameFontSize));
-            obj.SetPropertyValueIf("NeedleFace", _needleFace, (int)_needleFace != 0);
+            obj.SetPropertyValueIf("NeedleFace", _needleFace, _needleFace != NeedleFaceType.Simple);
             obj.SetPropertyValueIf("HasDigitalDisplay", _hasDigitalDisplay, _hasDigitalDisplay != null);
             obj.SetPropertyValueIf("HasPassepartout", _hasPassepartout, _hasPassepartout != null);
             obj.SetPropertyValueIf("NumDecimals", _numDecimals, _numDecimals != 0);
-            obj.SetPropertyValueIf("SuppressFirstTickLabel", _suppresFirstTickLabel, _suppresFirstTickLabel != null);
+            obj.SetPropertyValueIf("SuppressFirstTickLabel", _suppressFirstTickLabel, _suppressFirstTickLabel != null);
             obj.SetPropertyValueIf("DialEndAngle", _dialEndAngle, !double.IsNaN(_dialEndAngle));
             obj.SetPropertyValueIf("DialStartAngle", _dialStartAngle, !double.IsNaN(_dialStartAngle));
             obj.SetPropertyValueIf("DialStrokeThickness", _dialStrokeThickness, !double.IsNaN(_dialStrokeThickness));

@@ -61,13 +61,13 @@ namespace ZusiMeterGaugesLib.GaugeTemplates
             writer.WriteAttributeIf(_gaugeStyle != TextGaugeStyle.DigitalTextGauge, "style", _gaugeStyle);
         }
 
-        protected override void WriteChildren_(XmlWriter writer)
+        protected override void WriteChildren(XmlWriter writer)
         {
-            base.WriteChildren_(writer);
+            base.WriteChildren(writer);
 
-            foreach (ZFtdID pid in _altIds)
+            foreach (ZFtdID id in _altIds)
             {
-                writer.WriteElementString("AltID", pid.ToString());
+                writer.WriteElementString("AltID", id.ToString());
             }
         }
     }
