@@ -4,7 +4,8 @@ using System.Threading;
 namespace SovomaLib
 {
 	/// <summary>
-	/// Base of the disposable classes: Dispose() calls Dispose(true) once the subclass overrides it.
+	/// Base of the disposable classes: Dispose() calls the virtual Dispose(true), which subclasses
+	/// override.
 	/// </summary>
 	public abstract class Disposable : IDisposable
 	{

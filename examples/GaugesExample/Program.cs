@@ -55,7 +55,7 @@ static class Program
         client.ClientAccepted += (s, e) => app.Dispatcher.BeginInvoke(() =>
         {
             if (e.Accepted)
-                client.RequestData(gauges.SelectMany(g => g.GetAdditionalIDs().Append(g.FtdID)).Where(id => id != 0).Distinct().ToList(),
+                client.RequestData(gauges.SelectMany(g => g.GetAdditionalIDs().Append(g.FtdID)).Where(id => id != ZFtdID.Unknown).Distinct().ToList(),
                     gauges.SelectMany(g => g.GetProgIDs()).Distinct().ToList(), false);
         });
         // Once the layout is shown, every gauge has loaded and registered.

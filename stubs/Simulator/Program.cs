@@ -7,13 +7,13 @@ using System.Threading;
 using Simulator;
 
 int port = 1436;
-int a = 0;
-if (args.Length > a && int.TryParse(args[a], out int p))
+int argIndex = 0;
+if (args.Length > argIndex && int.TryParse(args[argIndex], out int p))
 {
 	port = p;
-	a++;
+	argIndex++;
 }
-string[] script = args.Length > a ? File.ReadAllLines(args[a]) : Array.Empty<string>();
+string[] script = args.Length > argIndex ? File.ReadAllLines(args[argIndex]) : Array.Empty<string>();
 var done = new ManualResetEventSlim();
 using var sigInt = PosixSignalRegistration.Create(PosixSignal.SIGINT, c =>
 {

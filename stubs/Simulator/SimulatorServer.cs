@@ -438,10 +438,10 @@ namespace Simulator
 
 		private bool Hello(NetworkStream s, Msg n)
 		{
-			byte[] A(int id) => n.Attrs.FirstOrDefault(a => a.Id == id).Data ?? Array.Empty<byte>();
-			int type = A(2).Length >= 2 ? BitConverter.ToInt16(A(2), 0) : -1;
+			byte[] AttrData(int id) => n.Attrs.FirstOrDefault(a => a.Id == id).Data ?? Array.Empty<byte>();
+			int type = AttrData(2).Length >= 2 ? BitConverter.ToInt16(AttrData(2), 0) : -1;
 			bool ok = type == (int)ZClientType.Fahrpult;
-			Log(string.Format("HELLO {0} {1} type {2}: {3}", Encoding.UTF8.GetString(A(3)), Encoding.UTF8.GetString(A(4)), type, ok ? "accepted" : "refused"));
+			Log(string.Format("HELLO {0} {1} type {2}: {3}", Encoding.UTF8.GetString(AttrData(3)), Encoding.UTF8.GetString(AttrData(4)), type, ok ? "accepted" : "refused"));
 			s.Write(Message(1, 0x0002, w =>
 			{
 				Attr(w, 1, Encoding.UTF8.GetBytes(Version));
