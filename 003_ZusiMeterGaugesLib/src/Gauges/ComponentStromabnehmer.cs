@@ -42,7 +42,8 @@ namespace ZusiMeterGaugesLib.Gauges
         {
             MouseLeftButtonDown += ComponentStromabnehmer_MouseLeftButtonDown;
             MouseLeftButtonUp += (s, e) => { _lmbDown = false; };
-            // Starts on the front pantograph, which matches _shownPantograph 0 and MiddleFrameLit false.
+            // Starts on the front pantograph, which matches _shownPantograph 0 and MiddleFrameLit
+            // false.
             DataContext = _additionalIDs[ZFtdID.Stromabnehmer_Vorn];
         }
 #endregion

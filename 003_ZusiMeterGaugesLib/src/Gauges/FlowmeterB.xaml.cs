@@ -17,8 +17,8 @@ namespace ZusiMeterGaugesLib.Gauges
 
         /// <summary>
         /// IDs are fixed per mode rather than looked up: modes 0–1 read ZugsammelschieneMitBremse,
-        /// 2–3 ZugsammelschieneOhneBremse. From 4 up, id keeps its starting value and FtdID and the
-        /// label stay as they were.
+        /// 2–3 ZugsammelschieneOhneBremse. From 4 up, id keeps its starting value and FtdID and
+        /// the label stay as they were.
         /// </summary>
         protected override void UpdateDevice(uint value)
         {

@@ -94,7 +94,7 @@ namespace ZusiMeterGaugesLib.Gauges
                 this.Maximum = _maxima[value];
                 // Only the 100 scale uses labelling frequency 1. Scales of 100 to 160 tick every
                 // 10, and 200 to 300 every 20.
-                this.LabelingFrequency = value == 0 ? 1u : 2u;
+                this.LabelingFrequency = (value == 0) ? 1u : 2u;
                 this.TickFrequency = (value < 4) ? 10 : 20;
             }
             finally
